@@ -1,0 +1,39 @@
+using System;
+
+namespace JaltaBex
+{
+    public class JaltaBexUtils
+    {
+        //英文转化
+        public static string toEnglishStr(string key)
+        {
+            return key + "_en";
+        }
+        //转化成几位int
+        public static string toIntStr(int value,int bitCount)
+        {
+            // "D" pads with leading zeros to bitCount digits, e.g. toIntStr(7, 2) gives "07".
+            // Longer values are not cut.
+            string str = value.ToString("D" + bitCount);
+            return str;
+        }
+        public static string toFloatStr(double value, int leftCount)
+        {
+            // leftCount is the number of digits after the point, e.g. 3.14159 with 2 gives "3.14".
+            string str = value.ToString("F" + leftCount);
+            return str;
+        }
+
+        //获得时间戳
+        public static double getTimeStamp(DateTime time)
+        {
+            return (time - new DateTime(1970, 1, 1, 0, 0, 0)).TotalMilliseconds;
+        }
+        public static DateTime convertTimeStampToDateTime(double time) {
+            // The epoch is converted to local time before the milliseconds are added.
+            DateTime dtStart = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
+            DateTime date = dtStart.AddMilliseconds(time);
+            return date;
+        }
+    }
+}
