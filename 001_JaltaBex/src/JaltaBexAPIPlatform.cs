@@ -5,6 +5,7 @@ namespace JaltaBex
     /// </summary>
     public enum JaltaBexAPIPlatform {
         DirectX,
-        OpenGL
+        OpenGL,
+        ANDROID
     }
 }

@@ -22,6 +22,13 @@ namespace JaltaBex
 		ROTATE
 	}
 
+     /**
+     * @event  传入参数修改Node参数
+     * @time   事件的触发参数，单位为ms
+     */
+    public delegate void JaltaBexActionEventHandler(JaltaBexNode node, double time);
+    public delegate int JaltaBexActionExecuteHandler(double time);
+
 	/// <summary>
 	/// Update methods return one of the STATE_ constants below: STATE_RESUME keeps the action
 	/// running, STATE_FINISH ends one pass, and STATE_REMOVE asks the caller to stop at once.
@@ -43,6 +50,10 @@ namespace JaltaBex
 		float timeRatio = 0;
 		double duration = 0;
 		Color targetColor;
+
+		// for rotateBy: the turn is added to the rotation the target has at each start.
+		bool isRelative = false;
+		float byValue = 0;
 
 		int repeatCount = 1;
 		int curRepeatCount = 0;
@@ -113,6 +124,9 @@ namespace JaltaBex
 				startValue = target.alpha;
 			} else if (type == JaltaBexActionType.ROTATE) {
 				startValue = target.rotation;
+				if (isRelative) {
+					endValue = startValue + byValue;
+				}
 			}
 		}
 
@@ -610,6 +624,13 @@ namespace JaltaBex
 
 			a.executeFunc = a.exeRotate;
 
+			return a;
+		}
+
+		public static JaltaBexAction rotateBy (float v, double time, string transition = null) {
+			JaltaBexAction a = rotate (v, time, transition);
+			a.isRelative = true;
+			a.byValue = v;
 			return a;
 		}
 

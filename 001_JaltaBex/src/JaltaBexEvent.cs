@@ -8,6 +8,10 @@ namespace JaltaBex
 	public class JaltaBexEvent
 	{
 
+		public const string EVENT_TOUCH_BEGAN = JaltaBexTouchEvent.TouchBegan;
+		public const string EVENT_TOUCH_ENDED = JaltaBexTouchEvent.TouchEnded;
+		public const string EVENT_TOUCH_CANCEL = JaltaBexTouchEvent.TouchCancel;
+
 		private string _type = "";
 
 		protected object _data;
@@ -278,5 +282,9 @@ namespace JaltaBex
 		}
 	}
 
-
+    /// <summary>
+    /// General event callback plus one with no arguments.
+    /// </summary>
+    public delegate void JaltaBexEventHandler (JaltaBexEvent evt) ;
+    public delegate void JaltaBexHandler();
 }

@@ -30,7 +30,7 @@ namespace JaltaBex
 
         public JaltaBexLightType type;
         private JaltaBexDayTime time = null;
-        private JaltaBexDayTimeRange timeRange = null;
+        private JaltaBexDayTimeRange timeRange;
         private bool _isDispose = false;
         private bool _isClosed = false;
         public float brightness = 1.0f;

@@ -196,11 +196,11 @@ namespace JaltaBex.Platform {
         }
 
         /// <summary>
-        /// Throws if the reward id is set but initAdmobAd has not run, because rewardedAd is null.
+        /// False until initAdmobAd has made the rewarded ad, since the scene may ask first.
         /// </summary>
         public bool isRewardVideoAdsReady() {
             if (admobRewardId == null) return false;
-            return rewardedAd.IsLoaded;
+            return rewardedAd != null && rewardedAd.IsLoaded;
         }
 
         /// <summary>

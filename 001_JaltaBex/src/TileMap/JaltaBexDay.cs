@@ -1,5 +1,15 @@
 namespace JaltaBex.TileMap
 {
+	/// <summary>
+	/// Time-of-day phases, starting from Dawn at 0.
+	/// </summary>
+	public enum JaltaBexDayState
+	{
+		Dawn = 0,
+		Day,
+		Dusk,
+		Night
+	}
     //-- 天为单位
     public struct JaltaBexDay
     {
