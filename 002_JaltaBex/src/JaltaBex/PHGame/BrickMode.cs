@@ -1,5 +1,4 @@
 using Microsoft.Xna.Framework;
-using JaltaBex.Display.uiLayer;
 
 namespace JaltaBex.PHGame
 {

@@ -1,6 +1,4 @@
 using System;
-using JaltaBex.Core;
-using JaltaBex.SceneTransitions;
 using JaltaBex.Platform;
 using Microsoft.Xna.Framework;
 using System.Collections.Generic;
@@ -231,6 +229,7 @@ namespace JaltaBex.PHGame
 				control = ctl as string;
 				preSaveControl = ctl as string;
 			}
+			this.isClockwise = control == "ring";
 
 			object   skin = base.readGameData ("skin");
 			if (skin != null) {
@@ -242,7 +241,7 @@ namespace JaltaBex.PHGame
 
 			if (selectedColors != null) {
 				this.selectedColors = selectedColors;
-				this.preSaveColors = selectedColors;
+				this.preSaveColors = (int[])selectedColors.Clone();
 			}
 
 			BrickMode.key = "hex_";
@@ -523,12 +522,12 @@ namespace JaltaBex.PHGame
 		public void onVideoRewardCallBack(JaltaBexRewardVideoEvent e)
 		{
 			JaltaBexRewardVideoState state = (JaltaBexRewardVideoState) e.data;
-			if (state == JaltaBexRewardVideoState.reward) {
+			if (state == JaltaBexRewardVideoState.Rewarded) {
 				String name = "videoReward";
 				JaltaBexNode node = base.getUIObjectByName (name);
 				// A finished video grants 1 or 2 items.
 				showGetRewards (JaltaBexRandom.getRandomInt(0,2)+1,node);
-			} else if (state == JaltaBexRewardVideoState.adclose) {
+			} else if (state == JaltaBexRewardVideoState.Closed || state == JaltaBexRewardVideoState.Received) {
 				showVideoReward ();
 			}
 		}
@@ -1732,7 +1731,7 @@ namespace JaltaBex.PHGame
 			startGame (Mode.curMode);
 		}
 
-		private string getRankId()
+		public string getRankId()
 		{
 			return "sbs_";
 		}
@@ -1740,6 +1739,7 @@ namespace JaltaBex.PHGame
 		public void submiteScoreToGameCenter()
 		{
 			int cur_score = score;
+			JaltaBexGameCenterManager.getInstance ().submitScoreById (getRankId (), cur_score);
 		}
 
 		private void onGameTouchEventHander(JaltaBexEvent e)
@@ -2034,10 +2034,11 @@ namespace JaltaBex.PHGame
 					base.saveGameData (Key.RESUME_DATA, curArr);
 				}
 
-				// The running session time is folded into gameTime. If this runs again without
-				// startTime being reset, the same span is added twice.
+				// The running session time is folded into gameTime, and the session restarts
+				// from now so the next save does not add the same span again.
 				if (startTime > 0) {
 					gameTime += JaltaBexGame.curGameTime - startTime;
+					startTime = JaltaBexGame.curGameTime;
 				}
 
 				base.saveGameData("scoreColorType",scoreLayer.scoreColorType);

@@ -292,6 +292,7 @@ namespace JaltaBex.PHGame
 					updateSoundButtonState();
 				}else if(btnName == "icon_rank")
 				{
+					JaltaBexGameCenterManager.getInstance ().showLeadboard (PopHexagon.getInstance ().getRankId ());
 				} else if(btnName == "icon_rate")
 				{
 					JaltaBexRateManager.getInstance ().showRateAlert ();

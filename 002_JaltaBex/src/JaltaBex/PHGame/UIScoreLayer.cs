@@ -140,9 +140,9 @@ namespace JaltaBex.PHGame
 
         private void restartGameCallback(JaltaBexEvent e)
         {
-            // A null event is the desktop path and does not restart, since only a dialog OK result
-            // passes this check.
-            if (e != null && (int)e.data == (int)JaltaBexDialogState.OK)
+            // A null event is the desktop path, which restarts with no dialog; otherwise only the
+            // dialog's OK restarts.
+            if (e == null || (int)e.data == (int)JaltaBexDialogState.OK)
             {
                 PopHexagon.getInstance().restartGame();
             }

@@ -257,7 +257,7 @@ namespace JaltaBex.PHGame
                     // Saves only if some option changed. The removal then detaches this layer.
                     if (isChange) PopHexagon.getInstance().saveSettingsData();
 
-                    PopHexagon.getInstance().showMaskLayer();
+                    PopHexagon.getInstance().showMaskLayer(1);
                     removeFromParent(true);
                 }
                 else if (name == "ring")
