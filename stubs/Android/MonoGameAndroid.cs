@@ -41,6 +41,9 @@ namespace Microsoft.Xna.Framework
     {
         private static readonly PropertyInfo instance =
             typeof(Game).GetProperty("Instance", BindingFlags.NonPublic | BindingFlags.Static);
+        // True once Run has started the game's loop; a game only constructed runs no Update.
+        private static readonly PropertyInfo initialized =
+            typeof(Game).GetProperty("Initialized", BindingFlags.NonPublic | BindingFlags.Instance);
         private static readonly ConcurrentQueue<Action> queue = new ConcurrentQueue<Action>();
         private static volatile Game attached;
 
@@ -50,14 +53,14 @@ namespace Microsoft.Xna.Framework
         internal static void Attach()
         {
             Game game = Running;
-            if (game != null && game != attached)
+            if (game != null && game != attached && (bool)initialized.GetValue(game))
             {
                 game.Components.Add(new Pump(game));
                 attached = game;
             }
         }
 
-        // With no running game to drain the queue, the action runs at once on the caller's thread.
+        // With no running game loop to drain the queue, the action runs at once on the caller's thread.
         internal static void Post(Action action)
         {
             if (attached != null && attached == Running)
