@@ -73,8 +73,7 @@ namespace JaltaBex
 
 		/// <summary>
 		/// Only one background search runs at a time; a second call while one is running logs and
-		/// returns without calling callBack. The thread always searches on the shared current
-		/// instance, not on this object.
+		/// returns without calling callBack.
 		/// </summary>
 		public void findPathAsync(int startX,int startY,int endX,int endY,JaltaBexAStarPathFinderEvent callBack,int dirs=4){
 			if (_isFinding == false) {
@@ -84,11 +83,11 @@ namespace JaltaBex
 				return;
 			}
 			currentThread = new Thread (delegate() {
-				List<JaltaBexAStarPathInfo> retPath = JaltaBexAStarPathFinder.current.findPath(startX,startY,endX,endY,dirs);
+				List<JaltaBexAStarPathInfo> retPath = findPath(startX,startY,endX,endY,dirs);
 				callBack(retPath);
 				// The flag is cleared only after callBack returns, so a new findPathAsync started
 				// from inside callBack is refused.
-				JaltaBexAStarPathFinder.current._isFinding = false;
+				_isFinding = false;
 			});
 			currentThread.Start ();
 		}

@@ -24,14 +24,13 @@ namespace JaltaBex{
 		}
 
 		/// <summary>
-		/// Returns 1 when this node's F is lower than the other's, and 0 otherwise, including when
-		/// it is higher.
+		/// Orders by F, lowest first, so the open list's head is the cheapest node.
 		/// </summary>
 		public int CompareTo(JaltaBexAStarPathInfo info){
 			if(this.F<info.F){
-				return 1;
+				return -1;
 			}
-			return 0;
+			return this.F > info.F ? 1 : 0;
 		}
 
 		public void dispose() {

@@ -32,6 +32,7 @@ namespace JaltaBex
 
 			JaltaBexSprite node = new JaltaBexSprite(barFg);
 			fgNode = new JaltaBexSprite(barFg);
+			addChild(fgNode);
 			setProgress(progress);
 
             setOriginalSize(bgNode.size);

@@ -126,7 +126,8 @@ namespace JaltaBex {
 			float ox1 = _width;
 			float oy1 = _height;
 
-			if (pos.X >= ox && pos.X <= ox1 && pos.Y >= oy && pos.Y <= oy1) {
+			Vector2 local = globalToLocal (pos);
+			if (local.X >= ox && local.X <= ox1 && local.Y >= oy && local.Y <= oy1) {
 				if (type == "touch_began") {
 					_targetX = pos.X;
 					_curTargetX = _targetX;

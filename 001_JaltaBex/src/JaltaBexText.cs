@@ -97,6 +97,9 @@ namespace JaltaBex {
 		public void setBmpFont(JaltaBexBmpFont font)
 		{
 			bmpFont = font;
+			spriteFont = null;
+			updateSizeScale ();
+			setAnchorPoint (anchorPoint);
 		}
 
 		public void setSpriteFont(string fontName) {

@@ -26,10 +26,8 @@ namespace JaltaBex {
 		}
 
 		public void appendText(string text) {
-			// The text setter calls setText, which rebuilds every line from the full text, so
-			// addLines then wraps the new part a second time.
+			// The text setter calls setText, which rebuilds every line from the full text.
 			this.text += text;
-			addLines (text);
 		}
 
 		public void setLocalizedText(string key) {
@@ -70,9 +68,9 @@ namespace JaltaBex {
 				if (temp == '\r') {
 					continue;
 				} else if (temp == '\n') {
-					// Explicit newlines pass into _content but are not added to _lineArr, so
-					// getLineCount counts only wrapped and final lines.
+					// A line ended by an explicit newline counts as a line too.
 					_content = _content + str + temp;
+					_lineArr.Add (str);
 					str = "";
 					lastIndex = i;
 				} else {

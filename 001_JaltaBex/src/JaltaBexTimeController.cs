@@ -143,12 +143,14 @@ namespace JaltaBex
         public static void updateTime(double gameTime)
         {
             // Count is re-read on every pass because an update can dispose and remove its own
-            // timer.
+            // timer; the timer moved into its slot is then updated next.
             for(int i=0;i < timeInfoArr.Count; i++)
             {
                 if(i < timeInfoArr.Count)
                 {
-                    timeInfoArr[i].update(gameTime);
+                    JaltaBexTimeInfo info = timeInfoArr[i];
+                    info.update(gameTime);
+                    if (i < timeInfoArr.Count && timeInfoArr[i] != info) i--;
                 }
             }
         }

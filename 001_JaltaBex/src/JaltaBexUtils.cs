@@ -27,7 +27,7 @@ namespace JaltaBex
         //获得时间戳
         public static double getTimeStamp(DateTime time)
         {
-            return (time - new DateTime(1970, 1, 1, 0, 0, 0)).TotalMilliseconds;
+            return (time - TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1, 0, 0, 0))).TotalMilliseconds;
         }
         public static DateTime convertTimeStampToDateTime(double time) {
             // The epoch is converted to local time before the milliseconds are added.

@@ -157,8 +157,10 @@ namespace JaltaBexTests
         }
 
         [Fact]
-        public void StartShowsScoreRewardsPiecesAndPlaysMusic()
+        public void StartShowsBoardScoreRewardsPiecesAndPlaysMusic()
         {
+            Assert.Equal(61, scene.matchInfoArr.Count);
+            Assert.NotNull(scene.getUIObjectByName("boardLayer"));
             Assert.Equal("0", scene.scoreLayer.scoreTxt.text);
             Assert.NotNull(scene.getUIObjectByName("dailyReward"));
             Assert.NotNull(scene.getUIObjectByName("videoReward"));

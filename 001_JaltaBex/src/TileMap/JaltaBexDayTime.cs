@@ -80,7 +80,7 @@ namespace JaltaBex.TileMap
         double timeRecord = 0;
         public JaltaBexDayTime()
         {
-            timeRecord = JaltaBexGame.curGameTime;
+            timeRecord = JaltaBexGame.curGameTime * 1000;
             setDate(2020, 5, 5, 15);
         }
         public JaltaBexLight globalLight;

@@ -63,11 +63,9 @@ namespace JaltaBex.TileMap {
                 int w = tex.Width;
                 int h = tex.Height;
 
-                // Columns are floored, so a partial tile column on the right is dropped, while
-                // rows are rounded up; with a height that is not a multiple of th the last row
-                // reads past the source array.
+                // Columns and rows are floored, so a partial tile column or row is dropped.
                 int lw = w / tw;
-                int lh = (int)Math.Ceiling((double)h / (double)th);
+                int lh = h / th;
 
                 // Example: 4 columns of 16px, margin 1, spacing 2 gives 4*16 + 2 + 3*2 = 72 pixels
                 // wide.

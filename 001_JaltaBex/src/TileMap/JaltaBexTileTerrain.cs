@@ -139,9 +139,9 @@ namespace JaltaBex.TileMap {
                 var arr2 = infoDict[kv.Key];
                 int pi = 0;
                 int j = 0;
-                for (int i = 0; i < 4; i++) {
-                    j = i;
-                    bool ret = checkMatch(0, j, i);
+                for (int i = 0; i < matchDre.Count; i++) {
+                    j = int.Parse(kv.Key);
+                    bool ret = checkMatch(fixedId, j, matchDre[i]);
                     if (ret) pi++;
                 }
                 if (pi > maxIndex) {
