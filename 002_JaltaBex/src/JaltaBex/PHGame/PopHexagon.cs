@@ -173,8 +173,8 @@ namespace JaltaBex.PHGame
 
 		public void setIsClockwise(bool b)
 		{
+			// The direction is kept as the saved "control" choice, which initScene reads back.
 			isClockwise = b;
-			base.saveGameData("isClockwise",isClockwise);
 		}
 
 		/// <summary>
@@ -187,15 +187,9 @@ namespace JaltaBex.PHGame
 			BrickData.getInstance ().initData ();
 			HexColorManager.getInstance ().parseColors ();
 
-			object isClockwise = base.readGameData ("isClockwise");
-
 			object gameTime = base.readGameData ("gameTime");
 			object bestGameTime = base.readGameData ("bestGameTime");
 			object rewardTimeCount = base.readGameData ("rewardTimeCount");
-
-			if (isClockwise != null) {
-				this.isClockwise = (bool)isClockwise;
-			}
 
 			if (gameTime != null) {
 				this.gameTime = (double)gameTime;
