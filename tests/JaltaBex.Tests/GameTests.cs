@@ -295,8 +295,20 @@ namespace JaltaBexTests
             Assert.True(scene.isGameOver);
             Assert.NotNull(panel<UIGameOverTips>());
             Assert.Null(panel<UIGameOver>());
-            fx.step(6);
+            var log = new System.IO.StringWriter();
+            var stdout = Console.Out;
+            Console.SetOut(log);
+            try
+            {
+                fx.step(6);
+            }
+            finally
+            {
+                Console.SetOut(stdout);
+            }
             Assert.Equal(UIType.GameOver, panel<UIGameOver>().uiType);
+            Assert.True(scene.scoreForward > 0);
+            Assert.Contains("[Play Games] score " + scene.scoreForward + " submitted to leaderboard sbs_", log.ToString());
         }
 
         [Fact]

@@ -34,7 +34,9 @@ namespace JaltaBexTests
             {
                 fx.step(1.0 / 30);
                 touch("touch_began", new Vector2(150, 150));
+                Assert.False(stick.touched);   // still in the dead zone
                 touch("touch_move", new Vector2(180, 150));
+                Assert.True(stick.touched);
                 Assert.Equal(30f / 50f, stick.velocityX, 3);
                 Assert.Equal(JaltaBexJoyStickState.Right, stick.drection);
 

@@ -181,6 +181,7 @@ namespace JaltaBex.Control
 			switch (e.type) {
 			case "touch_move":
 				if (isTouchSticker) {
+					_touched = true;
 					Vector2 mpt = (e as JaltaBexTouchEvent).pos;
 					moveJoystick (globalToLocal (mpt));
 				}

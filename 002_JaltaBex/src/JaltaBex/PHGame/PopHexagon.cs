@@ -1732,7 +1732,7 @@ namespace JaltaBex.PHGame
 
 		public void submiteScoreToGameCenter()
 		{
-			int cur_score = score;
+			int cur_score = scoreForward;
 			JaltaBexGameCenterManager.getInstance ().submitScoreById (getRankId (), cur_score);
 		}
 
