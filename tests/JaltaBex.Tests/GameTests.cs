@@ -295,20 +295,10 @@ namespace JaltaBexTests
             Assert.True(scene.isGameOver);
             Assert.NotNull(panel<UIGameOverTips>());
             Assert.Null(panel<UIGameOver>());
-            var log = new System.IO.StringWriter();
-            var stdout = Console.Out;
-            Console.SetOut(log);
-            try
-            {
-                fx.step(6);
-            }
-            finally
-            {
-                Console.SetOut(stdout);
-            }
+            string log = PlatformTests.capture(() => fx.step(6));
             Assert.Equal(UIType.GameOver, panel<UIGameOver>().uiType);
             Assert.True(scene.scoreForward > 0);
-            Assert.Contains("[Play Games] score " + scene.scoreForward + " submitted to leaderboard sbs_", log.ToString());
+            Assert.Contains("[Play Games] score " + scene.scoreForward + " submitted to leaderboard sbs_", log);
         }
 
         [Fact]

@@ -27,7 +27,7 @@ namespace JaltaBexTests
             this.fx = fx;
         }
 
-        private static string capture(Action call)
+        internal static string capture(Action call)
         {
             var writer = new StringWriter();
             TextWriter old = Console.Out;
