@@ -208,6 +208,7 @@ namespace JaltaBex
 			if (currentThread != null && currentThread.IsAlive) {
 				currentThread.Abort ();
 				currentThread = null;
+				_isFinding = false;
 			}
 			foreach (JaltaBexAStarPathInfo info in pathNodes) {
 				info.dispose ();

@@ -50,6 +50,9 @@ namespace JaltaBex
 		float timeRatio = 0;
 		double duration = 0;
 		Color targetColor;
+		// for colorize: the target's colour and factor when the action starts.
+		Color startColor;
+		float startFactor = 0;
 
 		// for rotateBy: the turn is added to the rotation the target has at each start.
 		bool isRelative = false;
@@ -93,13 +96,17 @@ namespace JaltaBex
 
 		/// <summary>
 		/// The clone shares the same child array and target as this action, so both drive the same
-		/// child instances.
+		/// child instances. Its update method is this one's, bound to the clone.
 		/// </summary>
 		public JaltaBexAction clone() {
 			JaltaBexAction a  = JaltaBexAction.createAction((float)duration);
 			a.type = this.type;
+			a.executeFunc = (JaltaBexActionExecuteHandler)Delegate.CreateDelegate (typeof(JaltaBexActionExecuteHandler), a, this.executeFunc.Method);
 			a.duration = this.duration;
 			a.endValue = this.endValue;
+			a.isRelative = this.isRelative;
+			a.byValue = this.byValue;
+			a.targetColor = this.targetColor;
 			a.repeatCount = this.repeatCount;
 			a.curRepeatCount = this.curRepeatCount;
 			a.actions = this.actions;
@@ -127,6 +134,9 @@ namespace JaltaBex
 				if (isRelative) {
 					endValue = startValue + byValue;
 				}
+			} else if (type == JaltaBexActionType.COLORIZE) {
+				startColor = target.color;
+				startFactor = target.colorFactor;
 			}
 		}
 
@@ -156,10 +166,15 @@ namespace JaltaBex
 			isRunning = true;
 			if (type == JaltaBexActionType.SEQUENCE) {
 				actionIndex = 0;
+				// Children count their repeats again on each pass of the sequence.
+				foreach (JaltaBexAction a in actions) {
+					a.reset();
+				}
 				// A sequence needs at least one action, because this line reads actions[0].
 				actions[0].start(time);
 			} else if (type == JaltaBexActionType.GROUP) {
 				foreach (JaltaBexAction a in actions) {
+					a.reset();
 					a.start(time);
 				}
 			}
@@ -351,9 +366,10 @@ namespace JaltaBex
 				if (a.isRunning) {
 					int state = a.updateAction(time);
 					// A remove request from any child ends the group at once, and the remaining
-					// children are not updated.
-					if (state == STATE_REMOVE) {
-						return state;
+					// children are not updated. So does a child, such as a runBlock callback, that
+					// disposed this group and nulled its children.
+					if (state == STATE_REMOVE || _isDisposed) {
+						return STATE_REMOVE;
 					}
 				} else {
 					++stopCount;
@@ -372,6 +388,19 @@ namespace JaltaBex
 			target.rotation = startValue + (endValue - startValue) * ratio;
 			if (timeRatio >= 1) {
 				target.rotation = endValue;
+				isRunning = false;
+				return STATE_FINISH;
+			}
+			return STATE_RESUME;
+		}
+
+		int exeColorize(double time) {
+			caculateTimeRatio(time);
+			target.color = Color.Lerp(startColor, targetColor, ratio);
+			target.colorFactor = startFactor + (endValue - startFactor) * ratio;
+			if (timeRatio >= 1) {
+				target.color = targetColor;
+				target.colorFactor = endValue;
 				isRunning = false;
 				return STATE_FINISH;
 			}
@@ -640,7 +669,7 @@ namespace JaltaBex
 			a.targetColor = color;
 			a.endValue = colorFactor;
 
-			a.executeFunc = a.exeRotate;
+			a.executeFunc = a.exeColorize;
 
 			return a;
 		}

@@ -53,21 +53,19 @@ namespace JaltaBex{
 			isTouchEnabled = true;
 		}
 		/// <summary>
-		/// Icon and text were sized from the old button height, so both are rebuilt to take the new
-		/// size.
+		/// Icon and text were sized from the old button height, so both are scaled with it and keep
+		/// their colour and offset.
 		/// </summary>
 		public void setButtonSize(Vector2 size)
 		{
+			float oldHeight = _button.height;
 			_button.size = size;
 			if(_icon != null){
-				setIcon(_icon.name);
+				_icon.size = _icon.size * (_button.height / oldHeight);
 			}
 			if(_text != null)
 			{
-				string str = _text.text;
-				removeText();
-				// Rebuilding passes the already localized text through the lookup again.
-				setLocalizeText(str);
+				_text.setFontSize(_text.fontSize * _button.height / oldHeight);
 			}
 		}
 		public void flipHorizontally()
@@ -304,7 +302,7 @@ namespace JaltaBex{
 					{
 						this._button.texture = this._upTexture;
 					}
-					updatePressStatus (type);
+					updatePressStatus (JaltaBexTouchEvent.TouchEnded);
 
 					// Released inside: fire TouchEnded and play the click sound; released outside:
 					// fire TouchCancel.

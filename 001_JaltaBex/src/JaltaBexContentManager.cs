@@ -29,12 +29,12 @@ namespace JaltaBex
 		}
 
 		/// <summary>
-		/// Only forgets the cached entries and disposes none of them; replaced assets were disposed
-		/// in replaceContent.
+		/// The base unload disposes the assets loaded through this manager and forgets every cached
+		/// entry; replaced assets were disposed in replaceContent.
 		/// </summary>
 		public override void Unload ()
 		{
-			this.LoadedAssets.Clear ();
+			base.Unload ();
 		}
 	}
 }

@@ -633,7 +633,10 @@ namespace JaltaBex
         {
             MouseState mouseState = Mouse.GetState();
             ButtonState isButtonDown = mouseState.LeftButton;
-            if (lastButtonState != isButtonDown)
+            bool inWindow = mouseState.Position.X >= 0 && mouseState.Position.Y >= 0 && mouseState.Position.X <= _fullWidth && mouseState.Position.Y <= _fullHeight;
+            // A button still held outside the window begins no new touch; the touch it had was
+            // ended when the cursor left.
+            if (lastButtonState != isButtonDown && (inWindow || isButtonDown == ButtonState.Released))
             {
                 if (isButtonDown == ButtonState.Pressed)
                 {
@@ -660,7 +663,7 @@ namespace JaltaBex
                 // If the cursor leaves the screen while the button is held, a touch_ended is sent
                 // here and the state is marked released. Without it the scene would wait for a
                 // release it never gets.
-                if (!(mouseState.Position.X >= 0 && mouseState.Position.Y >= 0 && mouseState.Position.X <= _fullWidth && mouseState.Position.Y <= _fullHeight))
+                if (!inWindow)
                 {
                     if (lastButtonState == ButtonState.Pressed)
                     {

@@ -222,9 +222,8 @@ namespace JaltaBex
                         for (int i = 0; i < arr4.Length; i++)
                         {
                             List<int> item = new List<int>();
-                            // An empty row saves as nothing, so reading it back makes
-                            // int.Parse("") throw.
-                            string[] arr = arr4[i].Split(',');
+                            // An empty row saves as nothing and reads back as an empty row.
+                            string[] arr = arr4[i].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 
                             for (int j = 0; j < arr.Length; j++)
                             {
@@ -397,9 +396,8 @@ namespace JaltaBex
                         {
                             item_str += item[j] + ",";
                         }
-                        // An empty inner list leaves item_str empty, and Remove(-1, 1) throws
-                        // here.
-                        item_str = item_str.Remove(item_str.Length - 1, 1);
+                        // An empty inner list leaves item_str empty, with no comma to remove.
+                        item_str = item_str.TrimEnd(',');
                         str += item_str + "&";
                     }
                     str = str.Remove(str.Length - 1, 1);

@@ -30,13 +30,13 @@ namespace JaltaBex
             try
             {
                 //获取服务器端的响应对象
-                WebResponse resp = await req.GetResponseAsync();
+                using WebResponse resp = await req.GetResponseAsync();
 
                 //获取响应流
-                Stream respStream = resp.GetResponseStream();
+                using Stream respStream = resp.GetResponseStream();
                 
                 //创建响应流读取对象读取响应数据
-                StreamReader reader = new StreamReader(respStream, Encoding.UTF8);
+                using StreamReader reader = new StreamReader(respStream, Encoding.UTF8);
                 String ret = reader.ReadToEnd();
                 Console.WriteLine("get:"+ret);
                 return ret;
@@ -78,18 +78,18 @@ namespace JaltaBex
                 byte[] buf = Encoding.UTF8.GetBytes(parameters);
 
                 //获取请求流对象并填入提交的body内容
-                Stream reqStream = await req.GetRequestStreamAsync();
+                using Stream reqStream = await req.GetRequestStreamAsync();
                 reqStream.Write(buf, 0, buf.Length);
 
 
                 //获取服务器端的响应对象
-                WebResponse resp = await req.GetResponseAsync();
+                using WebResponse resp = await req.GetResponseAsync();
 
                 //获取响应流
-                Stream respStream = resp.GetResponseStream();
+                using Stream respStream = resp.GetResponseStream();
 
                 //创建响应流读取对象读取响应数据
-                StreamReader reader = new StreamReader(respStream, Encoding.UTF8);
+                using StreamReader reader = new StreamReader(respStream, Encoding.UTF8);
 
                 //读取响应数据
                 
@@ -120,8 +120,8 @@ namespace JaltaBex
             try
             {
                 //获取服务器端的响应对象
-                WebResponse resp = await req.GetResponseAsync();
-                Stream respStream = resp.GetResponseStream();
+                using WebResponse resp = await req.GetResponseAsync();
+                using Stream respStream = resp.GetResponseStream();
 
                 GraphicsDevice gd = JaltaBexGame.device;
 

@@ -248,13 +248,17 @@ namespace JaltaBex
             }
             set
             {
-                // Only the magnitude is stored here, and effects is not changed.
+                // A negative value is stored as its magnitude and recorded as FlipVertically; a
+                // positive one clears only a vertical flip, so a horizontal flip stays.
                 if (value < 0)
                 {
+                    effects = SpriteEffects.FlipVertically;
                     scale.Y = Math.Abs(value);
                 }
                 else
                 {
+                    if (effects == SpriteEffects.FlipVertically)
+                        effects = SpriteEffects.None;
                     scale.Y = value;
                 }
             }
@@ -449,8 +453,9 @@ namespace JaltaBex
             if (this.act != null)
             {
                 double curGameTime = gameTime.TotalGameTime.TotalSeconds;
-                // When the result is 1, onComplete runs before the action is cleared, so an action
-                // started inside the callback is cleared too.
+                // When the result is 1, onComplete runs before the action is cleared; an action
+                // started inside the callback replaces it and is kept.
+                JaltaBexAction running = this.act;
                 int result = this.act.updateAction(curGameTime);
                 if (result == 1)
                 {
@@ -458,7 +463,10 @@ namespace JaltaBex
                     {
                         this.onComplete();
                     }
-                    this.removeAllActions();
+                    if (this.act == running)
+                    {
+                        this.removeAllActions();
+                    }
                 }
                 else if (result == 2)
                 {

@@ -84,9 +84,9 @@ namespace JaltaBex
             alphaTestEffect = new AlphaTestEffect(gd);
             alphaTestEffect.VertexColorEnabled = true;
             alphaTestEffect.DiffuseColor = Color.White.ToVector3();
-            // Reference alpha 0 with GreaterEqual lets every pixel pass, so the whole mask sprite
-            // writes to the stencil, transparent parts included.
-            alphaTestEffect.AlphaFunction = CompareFunction.GreaterEqual;
+            // Reference alpha 0 with Greater drops fully transparent pixels, so only the mask's
+            // shape writes to the stencil.
+            alphaTestEffect.AlphaFunction = CompareFunction.Greater;
             alphaTestEffect.ReferenceAlpha = 0;
             alphaTestEffect.World = Matrix.Identity;
             alphaTestEffect.View = Matrix.Identity;

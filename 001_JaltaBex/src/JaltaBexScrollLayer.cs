@@ -121,7 +121,8 @@ namespace JaltaBex
 		}
 
 		public Boolean checkOnTouchItem(String type, Vector2 p) {
-			float curX = this._container.x;
+			// Items are centred in the layer, so the grid starts after the centring offset.
+			float curX = this._container.x + (_width - _containerSize.width) / 2;
 			if (p.X >= curX && p.X <= curX + _containerSize.width) {
 				int curX2 = (int)Math.Floor((p.X - curX) / _gridWidth);
 				if (curX2 < _wGrids) {
@@ -156,8 +157,8 @@ namespace JaltaBex
 				}
 				JaltaBexScrollItem node = _container.children [i] as JaltaBexScrollItem;
 
-				if (!node.isTouchEnabled) {
-					return false;
+				if (node == null || !node.isTouchEnabled) {
+					continue;
 				}
 
 				int end = node.children.Count - 1;

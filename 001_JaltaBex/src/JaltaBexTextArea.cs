@@ -83,9 +83,10 @@ namespace JaltaBex {
 						size = bmpFont.measureString(str, _spacing, _lineSpacing) * sizeScale;
 					}
 
-					if (size.X > _maxWidth) { 
+					if (size.X > _maxWidth && str.Length > 1) { 
 						// Drops the overflowing character, ends the line, and steps i back so that
-						// character starts the next line.
+						// character starts the next line. A single character wider than the area
+						// stays on its own line.
 						str = str.Substring (0, str.Length - 1);
 						_content = _content + str + "\n";
 						_lineArr.Add (str);

@@ -129,6 +129,51 @@ namespace JaltaBexTests
         }
 
         [Fact]
+        public void ClonedAndColorizeActionsRunOnTheirNode()
+        {
+            var node = square(Color.White, 0, 0, 10);
+            fx.scene.addUIObject(node);
+            try
+            {
+                node.runAction(JaltaBexAction.moveX(50, 0.2).clone());
+                fx.step(0.4);
+                Assert.Equal(50, node.x);
+
+                node.runAction(JaltaBexAction.colorize(Color.Red, 0.5f, 0.2));
+                fx.step(0.4);
+                Assert.Equal(Color.Red, node.color);
+                Assert.Equal(0.5f, node.colorFactor);
+                Assert.Equal(0, node.rotation);
+            }
+            finally
+            {
+                node.removeFromParent(true);
+            }
+        }
+
+        [Fact]
+        public void NegativeScaleYDrawsTheSpriteUpsideDown()
+        {
+            var sprite = new JaltaBexSprite(LibraryKit.texture(20, 20, (x, y) => y < 10 ? Color.Red : Color.Blue));
+            sprite.setPosition(100, 100);
+            sprite.scaleY = -1;
+            Assert.Equal(-1, sprite.scaleY);
+            int w;
+            Color[] px = LibraryKit.drawToTarget(b => sprite.updateDraw(b), out w);
+            Assert.Equal(Color.Blue, px[100 + 95 * w]);
+            Assert.Equal(Color.Red, px[100 + 105 * w]);
+        }
+
+        [Fact]
+        public void ContentManagerUnloadDisposesTheTexturesItLoaded()
+        {
+            var content = new JaltaBexContentManager(fx.game1.Services, JaltaBexGame.contentManager.RootDirectory);
+            var texture = content.Load<Texture2D>("hex_1");
+            content.Unload();
+            Assert.True(texture.IsDisposed);
+        }
+
+        [Fact]
         public void MovieClipPlaysItsFramesOnceAndTellsWhenDone()
         {
             var names = new[] { "hammer_0001", "hammer_0002", "hammer_0003" };
@@ -186,8 +231,18 @@ namespace JaltaBexTests
             Assert.Equal(Color.Red, at(200, 300));
             Assert.NotEqual(Color.Red, at(250, 300));
             Assert.NotEqual(Color.Red, at(200, 350));
-
             mask.removeFromParent(true);
+
+            // A mask with a transparent right half clips to its opaque half.
+            var shaped = new JaltaBexMaskNode(40, 40, new JaltaBexSprite(LibraryKit.texture(40, 40, (x, y) => x < 20 ? Color.White : Color.Transparent)));
+            shaped.setPosition(200, 300);
+            shaped.addChild(square(Color.Red, 0, 0, 200));
+            fx.scene.addUIAtTopLayer(shaped);
+            fx.step(0.1);
+            JaltaBexGame.device.GetBackBufferData(pixels);
+            Assert.Equal(Color.Red, at(190, 300));
+            Assert.NotEqual(Color.Red, at(210, 300));
+            shaped.removeFromParent(true);
         }
     }
 }

@@ -46,9 +46,18 @@ namespace JaltaBexTests
                 Assert.Equal(90f, stick.degree, 3);
                 Assert.Equal(JaltaBexJoyStickState.Down, stick.drection);
 
+                stick.deactivate();
+                Assert.Equal(Vector2.Zero, new Vector2(stick.velocityX, stick.velocityY));
+                stick.activate();
+                touch("touch_began", new Vector2(150, 150));
+                touch("touch_move", new Vector2(180, 150));
                 touch("touch_ended", new Vector2(150, 350));
                 Assert.Equal(Vector2.Zero, new Vector2(stick.velocityX, stick.velocityY));
                 Assert.False(stick.touched);
+
+                // A new skin takes the place of the old sprites.
+                stick.changeSkin("hex_3", "hex_4");
+                Assert.Equal(2, stick.children.Count);
             }
             finally
             {

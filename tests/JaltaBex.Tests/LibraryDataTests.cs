@@ -32,7 +32,7 @@ namespace JaltaBexTests
             data.setGameData("strs", new[] { "a", "b c" });
             data.setGameData("intDict", new Dictionary<string, int> { { "x", 1 }, { "y", -2 } });
             data.setGameData("strDict", new Dictionary<string, string> { { "k", "v" } });
-            data.setGameData("grid", new List<List<int>> { new List<int> { 1, 2 }, new List<int> { 3 } });
+            data.setGameData("grid", new List<List<int>> { new List<int> { 1, 2 }, new List<int>(), new List<int> { 3 } });
             data.saveCurGameData(0);
 
             var again = new JaltaBexGameData();
@@ -48,7 +48,7 @@ namespace JaltaBexTests
             Assert.Equal(new[] { "a", "b c" }, again.getStrArrData("strs"));
             Assert.Equal(new Dictionary<string, int> { { "x", 1 }, { "y", -2 } }, again.getIntDictData("intDict"));
             Assert.Equal(new Dictionary<string, string> { { "k", "v" } }, again.getStrDictData("strDict"));
-            Assert.Equal(new[] { new[] { 1, 2 }, new[] { 3 } }, again.getListListIntData("grid").Select(r => r.ToArray()).ToArray());
+            Assert.Equal(new[] { new[] { 1, 2 }, new int[0], new[] { 3 } }, again.getListListIntData("grid").Select(r => r.ToArray()).ToArray());
 
             again.removeGameData();
             var cleared = new JaltaBexGameData();

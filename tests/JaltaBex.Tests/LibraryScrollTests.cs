@@ -75,6 +75,39 @@ namespace JaltaBexTests
         }
 
         [Fact]
+        public void ScrollLayerGridFindsItsCentredItemsAndPassesTouchesToTheirControls()
+        {
+            // 300 wide at (250, 300) with two 50 px columns: the grid is centred, so the first
+            // row's items sit at x 225 and 275, y 275. The first takes no touches.
+            var list = new JaltaBexScrollLayer(300, 100, 50, 50, 2);
+            list.touchChildren = true;
+            list.addScorllItem(new JaltaBexScrollItem { isTouchEnabled = false });
+            var item = new JaltaBexScrollItem();
+            var button = new JaltaBexButton(LibraryKit.texture(40, 40, (x, y) => Color.Red));
+            item.addChild(button);
+            list.addScorllItem(item);
+            list.setPosition(250, 300);
+            fx.scene.addUIObject(list);
+            var touched = new List<string>();
+            list.addEventListener(JaltaBexScrollLayerEvent.TouchItem, e =>
+                touched.Add((e as JaltaBexScrollLayerEvent).touchState + ":" + (e.target as JaltaBexScrollItem).id));
+            var clicks = new List<string>();
+            button.addEventListener("touch_ended", e => clicks.Add(e.type));
+            try
+            {
+                fx.step(0.1);
+                touch("touch_began", 275, 275);
+                touch("touch_ended", 275, 275);
+                Assert.Equal(new[] { "touch_began:1", "touch_ended:1" }, touched.ToArray());
+                Assert.Equal(new[] { "touch_ended" }, clicks.ToArray());
+            }
+            finally
+            {
+                list.removeFromParent(true);
+            }
+        }
+
+        [Fact]
         public void StepScrollLayerSnapsTheDraggedItemsToTheNearestStep()
         {
             var layer = new JaltaBexStepScrollLayer(5, 500, 100);   // items 50 apart

@@ -75,6 +75,11 @@ namespace JaltaBexTests
             Assert.Equal(3, area.getLineCount());
             Assert.Equal("one\ntwo\nthree", area.text);
             Assert.Equal(area.getTextSize().Y, new JaltaBexText("one\ntwo\nthree") { fontSize = 16 }.getTextSize().Y);
+
+            // A character wider than the area takes a line of its own.
+            var narrow = new JaltaBexTextArea(4, 40);
+            Assert.True(System.Threading.Tasks.Task.Run(() => narrow.setText("ab")).Wait(5000));
+            Assert.Equal(2, narrow.getLineCount());
         }
 
         [Fact]

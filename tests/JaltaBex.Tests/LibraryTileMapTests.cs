@@ -131,6 +131,12 @@ namespace JaltaBexTests
             Assert.Equal(frames[5].rect, anim.rect);
             Assert.False(anim.isPlaying);
             Assert.Equal(new[] { "complete" }, events.ToArray());
+
+            // Disposing an animation leaves the frames it shares with the cache and others.
+            var shared = new JaltaBexTileFrameAnimation("walk", frames, 10);
+            new JaltaBexTileFrameAnimation("walk", frames, 10).dispose();
+            shared.update(0.1);
+            Assert.Equal(8, frames.Count);
         }
 
         [Fact]
@@ -187,7 +193,7 @@ namespace JaltaBexTests
             // A new clock waits a full timePerMin (1000 ms) before its first minute.
             Assert.False(clock.update(new GameTime(TimeSpan.FromMilliseconds(ms + 500), TimeSpan.Zero)));
 
-            clock.totalTime = 0;   // the start the clock was made with: 2020-05-05 15:00
+            // The clock starts at 2020-05-05 15:00.
             Assert.Equal("15:00", clock.timeString());
             Assert.Equal(JaltaBexDayState.Day, clock.state);
             for (int i = 1; i <= 3; i++)

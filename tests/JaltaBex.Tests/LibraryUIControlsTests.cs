@@ -55,6 +55,21 @@ namespace JaltaBexTests
                 touch("touch_ended", 150, 150);   // no press: nothing
                 Assert.Equal(new[] { "touch_began", "touch_ended", "touch_began", "touch_cancel" }, events.ToArray());
 
+                // A press ended by a move that a container hands on leaves the button released, so
+                // a new up texture shows.
+                touch("touch_began", 160, 140);
+                btn.updateTouchEvent("touch_move", new Vector2(160, 140));
+                btn.setTextureUp("s1_btn_3");
+                Assert.Same(JaltaBexGame.getResource("s1_btn_3"), sprite.texture);
+
+                // Resizing scales the text with the button and keeps its colour.
+                btn.setText("Go");
+                btn.setTextColor(Color.Yellow);
+                float fontSize = btn.txt.fontSize;
+                btn.setButtonSize(new Vector2(btn.width * 2, btn.height * 2));
+                Assert.Equal(fontSize * 2, btn.txt.fontSize);
+                Assert.Equal(Color.Yellow, btn.txt.fontColor);
+
                 // Without a down texture a release inside pulses the scale instead.
                 touch("touch_began", 300, 150);
                 touch("touch_ended", 300, 150);

@@ -158,11 +158,14 @@ namespace JaltaBex.Control
 		}
 
 		/// <summary>
-		/// Makes new sprites and calls activate again without removing the old ones or their
-		/// listeners.
+		/// Takes off the old sprites and their listeners, then makes new sprites and calls activate
+		/// again.
 		/// </summary>
 		public void changeSkin (string holderTexture, string stickTexture)
 		{
+			deactivate ();
+			holder.removeFromParent (true);
+			stick.removeFromParent (true);
 			initTextures (holderTexture, stickTexture);
 		}
 
@@ -208,6 +211,7 @@ namespace JaltaBex.Control
 			_touched = false;
 			stick.x = 0;
 			stick.y = 0;
+			_velocityX = _velocityY = 0;
 			isTouchSticker = false;
 		}
 

@@ -155,12 +155,14 @@ namespace JaltaBex.TileMap
             arr.Add(item);
         }
         /// <summary>
-        /// Stores the start as a millisecond timestamp. totalTime counts minutes from it.
+        /// Stores the start as a millisecond timestamp. totalTime counts minutes from it, so it
+        /// starts again at 0, which also sets the hour, minute and state.
         /// </summary>
         public void setDate(int year, int month, int date, int hour) {
             DateTime testDate = new DateTime(year, month, date, hour, 0, 0);
             this._date = testDate;
             this._timeOffset = JaltaBexUtils.getTimeStamp(testDate);
+            this.totalTime = 0;
         }
         public DateTime getDate()
         {

@@ -123,8 +123,8 @@ namespace JaltaBex.TileMap
             }
         }
         /// <summary>
-        /// Frame lists are emptied in place, so anyone else holding the same list sees it empty,
-        /// including the cache when the list came from getFrameSeries.
+        /// Frame lists are only dropped, not emptied, since other animations and the cache of
+        /// getFrameSeries may hold the same list.
         /// </summary>
         public override void dispose()
         {
@@ -144,8 +144,6 @@ namespace JaltaBex.TileMap
             //-- 清理纹理信息
             foreach (var kvp in dict.ToList())
             {
-                List<JaltaBexTileFrame> list = kvp.Value;
-                list.RemoveRange(0, list.Count);
                 dict.Remove(kvp.Key);
             }
             dict = null;
