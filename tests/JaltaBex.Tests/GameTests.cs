@@ -489,8 +489,12 @@ namespace JaltaBexTests
             var pieces = Enumerable.Range(1, 2).Select(i => piece(i).modeArr).ToArray();
             fx.step(2);
 
-            // Game1.OnDeactivated / OnExiting.
+            // Game1.OnDeactivated / OnExiting; a second leave with no play in between adds no
+            // play time.
             fx.game.saveGameData();
+            double played = scene.gameTime;
+            fx.game.saveGameData();
+            Assert.Equal(played, scene.gameTime);
             var saved = new JaltaBexGameData();
             saved.setContentDirectory("Content/PopHexagon");
             saved.readCurGameData(fx.game);
