@@ -660,12 +660,13 @@ namespace JaltaBex
         }
 
         /// <summary>
-        /// Clears the current folder's values in memory and on disk, but the old dictionary stays
-        /// in dict under saveName, so setContentDirectory for this folder brings it back.
+        /// Clears the current folder's values in memory and on disk; the new dictionary replaces
+        /// the old one in dict too, so setContentDirectory for this folder finds it.
         /// </summary>
         public void removeGameData()
         {
             this.gameData = new Dictionary<string, object>();
+            this.dict[this.saveName] = this.gameData;
 
             removeGameData(this.saveName);
 

@@ -108,6 +108,8 @@ namespace JaltaBex {
 
 		public void setSpriteFont(SpriteFont font) {
 			spriteFont = font;
+			updateSizeScale ();
+			setAnchorPoint (anchorPoint);
 		}
 
 		public override void setAnchorPoint (Vector2 pos)

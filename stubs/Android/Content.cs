@@ -127,6 +127,8 @@ namespace Android.Net
 
         // Keeps the string it parsed; ToString gives it back.
         public static Uri Parse(string uriString) => new Uri(uriString);
+        // A file's uri: the file scheme and its absolute path.
+        public static Uri FromFile(Java.IO.File file) => new Uri("file://" + file.AbsolutePath);
         public override string ToString() => text;
     }
 }

@@ -152,6 +152,38 @@ namespace JaltaBexTests
         }
 
         [Fact]
+        public void ChainedRepeatedAndSelfRemovingActionsRunInFull()
+        {
+            var node = square(Color.White, 0, 0, 10);
+            fx.scene.addUIObject(node);
+            try
+            {
+                // An action started from the completion callback runs.
+                node.runAction(JaltaBexAction.moveX(10, 0.1), () => node.runAction(JaltaBexAction.moveY(20, 0.1)));
+                fx.step(0.5);
+                Assert.Equal(new Vector2(10, 20), node.position);
+
+                // A child that repeats three times does so on each pass of its sequence.
+                int ticks = 0;
+                node.runAction(JaltaBexAction.repeat(JaltaBexAction.sequence(
+                    JaltaBexAction.repeat(JaltaBexAction.runBlock(() => ticks++), 3)), 2));
+                fx.step(0.5);
+                Assert.Equal(6, ticks);
+            }
+            finally
+            {
+                node.removeFromParent(true);
+            }
+
+            // A group whose callback removes its node stops there.
+            var gone = square(Color.White, 0, 0, 10);
+            fx.scene.addUIObject(gone);
+            gone.runAction(JaltaBexAction.group(JaltaBexAction.runBlock(() => gone.removeFromParent(true)), JaltaBexAction.moveX(50, 1)));
+            fx.step(0.2);
+            Assert.Null(gone.parent);
+        }
+
+        [Fact]
         public void NegativeScaleYDrawsTheSpriteUpsideDown()
         {
             var sprite = new JaltaBexSprite(LibraryKit.texture(20, 20, (x, y) => y < 10 ? Color.Red : Color.Blue));

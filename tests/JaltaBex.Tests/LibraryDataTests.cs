@@ -51,6 +51,13 @@ namespace JaltaBexTests
             Assert.Equal(new[] { new[] { 1, 2 }, new int[0], new[] { 3 } }, again.getListListIntData("grid").Select(r => r.ToArray()).ToArray());
 
             again.removeGameData();
+            // What is set after the clear stays through a switch to another folder and back.
+            again.setGameData("new", 1);
+            again.setContentDirectory("Content/LibraryOther");
+            again.setContentDirectory("Content/LibraryData");
+            Assert.Null(again.getGameData("int"));
+            Assert.Equal(1, again.getIntData("new"));
+            again.removeGameData();
             var cleared = new JaltaBexGameData();
             cleared.setContentDirectory("Content/LibraryData");
             Assert.Empty(cleared.readCurGameData(fx.game));

@@ -54,6 +54,11 @@ namespace JaltaBexTests
                 song.fontSize = 12;
                 Assert.Equal("Song", JaltaBexBmpFont.defaultFont.name);
                 Assert.Equal(new Vector2(7 + 7, 12), song.size);
+
+                // Back on a sprite font, the text is measured and sized by that font.
+                var font = JaltaBexGame.defaultFont;
+                song.setSpriteFont(font);
+                Assert.Equal(font.MeasureString("Hi") * (12f / font.LineSpacing), song.size);
             }
             finally
             {

@@ -145,7 +145,7 @@ namespace JaltaBexTests
 
                 Assert.Contains("chooser \"Share\" for Intent { act=android.intent.action.SEND typ=text/plain extras={android.intent.extra.TEXT="
                     + GameUrl + "} }", log);
-                Assert.Contains("chooser \"Share\" for Intent { act=android.intent.action.SEND typ=image/* extras={android.intent.extra.STREAM="
+                Assert.Contains("chooser \"Share\" for Intent { act=android.intent.action.SEND typ=image/* extras={android.intent.extra.STREAM=file://"
                     + png + "} }", log);
                 using var stream = File.OpenRead(png);
                 using var texture = Texture2D.FromStream(fx.game1.GraphicsDevice, stream);

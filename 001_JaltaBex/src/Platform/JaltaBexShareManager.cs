@@ -79,7 +79,7 @@ namespace JaltaBex.Platform
 				var activity = Microsoft.Xna.Framework.Game.Activity;
 				Intent sendIntent = new Intent (Android.Content.Intent.ActionSend);
 				sendIntent.SetType ("image/*");
-				sendIntent.PutExtra (Android.Content.Intent.ExtraStream, Android.Net.Uri.Parse (path));
+				sendIntent.PutExtra (Android.Content.Intent.ExtraStream, Android.Net.Uri.FromFile (new Java.IO.File (path)));
 				activity.StartActivity (Intent.CreateChooser (sendIntent, "Share"));
 			}
 		}
