@@ -66,6 +66,7 @@ namespace JaltaBex
 			for (int i = 0, maxVal = pathNodes.Count; i < maxVal; i++) {
 				JaltaBexAStarPathInfo info = pathNodes [i];
 				info.F = 0;
+				info.H = 0;
 				info.state = 0;
 				info.Parent = null;
 			}
@@ -176,8 +177,8 @@ namespace JaltaBex
 				if (info.WalkAble) {
 					if (info.state == 0) {
 						info.G = parent.G + valueG;
-						// In six-direction mode H is not set here, so F uses whatever H the node
-						// already holds.
+						// In six-direction mode H is not set here, so it stays 0 from the reset and
+						// the search takes the cheapest G.
 						if (curDir != 6) {
 							// Manhattan distance scaled by 10: from (1,2) to (4,6), H = 3*10 +
 							// 4*10 = 70.

@@ -115,9 +115,9 @@ namespace JaltaBex
 
 		public void setMusicEnabled(bool b){
 			bMusicEnabled = b;
-			if (b) {
+			if (b && _isEnabled) {
 				// Resume and Pause only affect the current song. Turning music back on does not
-				// start a new one.
+				// start a new one, nor resume it while the overall switch is off.
 				MediaPlayer.Resume ();
 			} else {
 				MediaPlayer.Pause ();
@@ -192,10 +192,9 @@ namespace JaltaBex
 			}
 			SoundEffect se = JaltaBexGame.getSoundEffect (name);
 			if (se != null) {
-				// Each call makes a new instance, so the same effect can overlap with itself.
-				SoundEffectInstance instance = se.CreateInstance ();
-				instance.Volume = volume;
-				instance.Play ();
+				// Each call plays a pooled instance that is freed when it ends, so the same effect can
+				// overlap with itself.
+				se.Play (volume, 0f, 0f);
 			}
 		}
 

@@ -13,11 +13,12 @@ namespace JaltaBex
 		}
 
 		/// <summary>
-		/// With 3725.6 seconds: hour 01, minute 02, second round(5.6) = 06, giving 01:02:06.
-		/// Seconds are rounded, not floored, so 59.6 shows as 00:00:60.
+		/// With 3725.6 seconds: rounded to 3726, hour 01, minute 02, second 06, giving 01:02:06.
+		/// The whole time is rounded first, so 59.6 shows as 00:01:00.
 		/// </summary>
 		public static string toHMSString(this double d)
 		{
+			d = Math.Round (d);
 			string hour = ((int)Math.Floor (d / 3600.0)).ToString("D2");
 			string minute = ((int)Math.Floor (d / 60.0) % 60).ToString("D2");
 			// Math.Round uses banker's rounding, so 2.5 gives 02 and 3.5 gives 04.
@@ -30,7 +31,9 @@ namespace JaltaBex
 
 		public static string toMSString(this double d)
 		{
-			// Minutes are not wrapped at 60, so 3725 seconds gives 62:05.
+			// Minutes are not wrapped at 60, so 3725 seconds gives 62:05; the time is rounded first,
+			// so 59.6 gives 01:00.
+			d = Math.Round (d);
 			string minute = ((int)Math.Floor (d / 60.0)).ToString("D2");
 			string second = ((int)Math.Round(d % 60)).ToString("D2");
 

@@ -601,11 +601,12 @@ namespace JaltaBex
             SpriteFont font = null;
             try
             {
-                // A missing font gives null with no log, so defaultFont can end up null.
+                // A missing font gives null, so defaultFont can end up null; the log tells why.
                 font = contentManager.Load<SpriteFont>(fontNamed);
             }
             catch
             {
+                JaltaBexConsole.writeLine("SpriteFont [" + fontNamed + "] Not Found!");
             }
             return font;
         }
@@ -819,7 +820,7 @@ namespace JaltaBex
         public long getUTCTime()
         {
             DateTimeOffset dto = DateTimeOffset.UtcNow;
-            long milliseconds = dto.Ticks / 10000000;
+            long milliseconds = dto.ToUnixTimeMilliseconds();
             return milliseconds;
         }
 

@@ -712,7 +712,7 @@ namespace JaltaBex
 
             try
             {
-                IsolatedStorageFileStream isoStream = isoFile.OpenFile(fileNamed, System.IO.FileMode.Open);
+                using IsolatedStorageFileStream isoStream = isoFile.OpenFile(fileNamed, System.IO.FileMode.Open);
 
 
                 StreamReader reader = new StreamReader(isoStream, Encoding.UTF8);

@@ -501,7 +501,7 @@ namespace JaltaBex
             else
             {
                 worldPosition = _position;
-                worldScale = scale;
+                worldScale = scale * sizeScale;
                 worldAlpha = alpha;
                 worldRotation = rotation;
                 worldLayerDepth = layerDepth;

@@ -109,8 +109,7 @@ namespace JaltaBex {
 
 		public void setSelectIndex(int index)
 		{
-			// Index 0 is ignored, as it is already the starting position.
-			if (index > 0) {
+			if (index >= 0) {
 				currentSelectIndex = index;
 				_targetX = -offsetX * index;
 				// Starting one spacing off makes the first update animate to the item.

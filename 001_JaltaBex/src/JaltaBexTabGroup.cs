@@ -101,13 +101,13 @@ namespace JaltaBex {
 
 		public void addButton(JaltaBexButton btn)
 		{
-			// New buttons are appended right of the last; updateButtonsAlign must run afterwards
-			// to realign them.
+			// New buttons are appended right of the last, then the row is realigned.
 			btn.x = textureWidth / 2f + btnArr.Count * (textureWidth + offsetX);
 			addChild (btn);
 			btn.addEventListener ("touch_ended", onTouchEventHandler);
 			btnArr.Add (btn);
-			originalSize.X = btn.x + textureWidth;
+			originalSize.X = btn.x + textureWidth / 2f;
+			updateButtonsAlign ();
 		}
 
 		public bool setTabIndex(int index)

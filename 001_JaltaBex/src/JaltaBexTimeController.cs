@@ -62,6 +62,7 @@ namespace JaltaBex
                 // The next period counts from the firing frame, so any overshoot past totalTime is
                 // dropped rather than carried over.
                 startTime = gTime;
+                passTime = 0;
                 if (onTimeEvent != null) {
                     onTimeEvent();
                 }

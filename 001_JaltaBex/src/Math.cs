@@ -12,7 +12,7 @@ namespace JaltaBex
 	/// </summary>
 	public class JaltaBexMath
 	{
-		public const float PI = 3.1415925f;
+		public const float PI = 3.1415927f;
 	}
 
 	/// <summary>

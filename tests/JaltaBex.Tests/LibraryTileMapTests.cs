@@ -117,8 +117,7 @@ namespace JaltaBexTests
             Assert.Equal(new Rectangle(16, 16, 16, 16), frames[5].rect);
 
             var anim = new JaltaBexTileFrameAnimation("walk", frames.GetRange(0, 4), 10);
-            anim.update(0.1);
-            anim.update(0.2);
+            anim.update(0.1);   // frame 0 showed from the start
             Assert.Equal(frames[1].rect, anim.rect);
 
             anim.addKeyFrame("jump", frames.GetRange(4, 2));

@@ -56,9 +56,9 @@ namespace JaltaBex.Platform
 			Java.IO.File file = Android.OS.Environment.GetExternalStoragePublicDirectory (Android.OS.Environment.DirectoryPictures);
 			String path = file.AbsolutePath + "/screen_shot.png";
 			try {
-				// OpenOrCreate keeps the old length, so a smaller new image can leave old bytes at
-				// the end of the file.
-				var fs = new System.IO.FileStream (path, System.IO.FileMode.OpenOrCreate);
+				// Create truncates, so a smaller new image leaves no old bytes at the end of the file;
+				// the stream is closed even if writing fails.
+				using var fs = new System.IO.FileStream (path, System.IO.FileMode.Create);
 				curImg.Compress (Bitmap.CompressFormat.Png, 100, fs);	
 				fs.Flush ();
 				fs.Close ();

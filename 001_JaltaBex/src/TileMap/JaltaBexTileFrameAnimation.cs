@@ -46,7 +46,8 @@ namespace JaltaBex.TileMap
                 {
                     curAnimationArr = dict[key];
                     _isLoop = isLoop;
-                    frameIndex = 0;
+                    // Frame 0 shows now, so the next update shows frame 1.
+                    frameIndex = 1;
                     totalFrame = curAnimationArr.Count;
                     texture = curAnimationArr[0].texture;
                     rect = curAnimationArr[0].rect;
@@ -90,10 +91,13 @@ namespace JaltaBex.TileMap
                 return _isLoop;
             }
         }
+        /// <summary>
+        /// The shown frame, counted from 1; frameIndex already points at the next one.
+        /// </summary>
         public int currentFrame {
             get
             {
-                return frameIndex + 1;
+                return frameIndex;
             }
         }
         public override void update(double time)
