@@ -595,7 +595,7 @@ namespace JaltaBex
         public void saveGameData(string name, byte[] bytes)
         {
 
-            IsolatedStorageFile isoFile = getStorageFile();
+            using IsolatedStorageFile isoFile = getStorageFile();
             String fileNamed = name + ".sav";
             try
             {
@@ -618,15 +618,14 @@ namespace JaltaBex
         public byte[] readGameData(string name)
         {
 
-            IsolatedStorageFile isoFile = getStorageFile();
+            using IsolatedStorageFile isoFile = getStorageFile();
             String fileNamed = name + ".sav";
 
             if (isoFile.FileExists(fileNamed))
             {
-                IsolatedStorageFileStream isoStream = null;
                 try
                 {
-                    isoStream = isoFile.OpenFile(fileNamed, System.IO.FileMode.Open);
+                    using IsolatedStorageFileStream isoStream = isoFile.OpenFile(fileNamed, System.IO.FileMode.Open);
                     if (isoStream != null)
                     {
                         long length = isoStream.Length;
@@ -678,7 +677,7 @@ namespace JaltaBex
         /// </summary>
         public void saveSerializableData(Object obj, String fileNamed)
         {
-            IsolatedStorageFile isoFile = getStorageFile();
+            using IsolatedStorageFile isoFile = getStorageFile();
 
             try
             {
@@ -708,7 +707,7 @@ namespace JaltaBex
         /// </summary>
         public T readSerializableData<T>(String fileNamed)
         {
-            IsolatedStorageFile isoFile = getStorageFile();
+            using IsolatedStorageFile isoFile = getStorageFile();
 
             try
             {

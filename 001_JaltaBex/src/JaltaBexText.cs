@@ -349,10 +349,10 @@ namespace JaltaBex {
 
 					// Advance includes xOffset, spacing and outline once per glyph.
 					tempX += g.width + g.xOffset + spacing + bmpFont.outline;	
-					// Glyph positions are local to the text's origin, then scaled and placed in
-					// world space.
-					pos = worldPosition + (pos - origin) * worldScale;
-					batch.Draw (bmpFont.texture, pos, g.bound, c, 0, Vector2.Zero, worldScale, SpriteEffects.None, worldLayerDepth);
+					// Glyph positions are local to the text's origin, then scaled, turned by the
+					// node's rotation and placed in world space.
+					pos = worldPosition + Vector2.Transform ((pos - origin) * worldScale, Matrix.CreateRotationZ (worldRotation));
+					batch.Draw (bmpFont.texture, pos, g.bound, c, worldRotation, Vector2.Zero, worldScale, SpriteEffects.None, worldLayerDepth);
 				}
 				// size is computed but not read after the loop.
 				size.Y = lineCount * (bmpFont.size + bmpFont.outline * 2 + lineSpacing);

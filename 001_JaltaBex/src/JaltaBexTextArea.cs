@@ -211,8 +211,8 @@ namespace JaltaBex {
 					pos.Y = tempY + g.yOffset + bmpFont.outline;
 
 					tempX += g.width + g.xOffset + spacing + bmpFont.outline;	
-					pos = worldPosition + (pos - origin) * worldScale;
-					batch.Draw (bmpFont.texture, pos, g.bound, c, 0, Vector2.Zero, worldScale, SpriteEffects.None, worldLayerDepth);
+					pos = worldPosition + Vector2.Transform ((pos - origin) * worldScale, Matrix.CreateRotationZ (worldRotation));
+					batch.Draw (bmpFont.texture, pos, g.bound, c, worldRotation, Vector2.Zero, worldScale, SpriteEffects.None, worldLayerDepth);
 				}
 				size.Y = lineCount * (bmpFont.size + bmpFont.outline * 2 + lineSpacing);
 			}
