@@ -202,12 +202,17 @@ namespace JaltaBex
 		}
 
 		/// <summary>
-		/// Aborts a running background search, then disposes and removes all nodes, so
-		/// initPathInfoArr must be called again before the next search.
+		/// Aborts a running background search (where the runtime has no Abort, waits for it to
+		/// end), then disposes and removes all nodes, so initPathInfoArr must be called again
+		/// before the next search.
 		/// </summary>
 		public void dispose(){
 			if (currentThread != null && currentThread.IsAlive) {
-				currentThread.Abort ();
+				try {
+					currentThread.Abort ();
+				} catch (PlatformNotSupportedException) {
+					currentThread.Join ();
+				}
 				currentThread = null;
 				_isFinding = false;
 			}

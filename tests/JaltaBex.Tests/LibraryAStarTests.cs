@@ -75,5 +75,23 @@ namespace JaltaBexTests
             int threadId;
             Assert.Null(findAsync(finder, 1, 0, 6, 0, out threadId));
         }
+
+        [Fact]
+        public void DisposeDuringASearchLeavesTheFinderReadyForANewGrid()
+        {
+            // 80 x 80 with the goal walled off: the search runs through the whole grid.
+            var rows = new string[80];
+            for (int y = 0; y < rows.Length; y++)
+                rows[y] = new string('.', 78) + "#.";
+            var finder = new JaltaBexAStarPathFinder();
+            finder.initPathInfoArr(nodes(rows), 80);
+            finder.findPathAsync(0, 0, 79, 0, path => { });
+            finder.dispose();
+            Assert.False(finder.isFinding);
+
+            finder.initPathInfoArr(nodes(grid), 8);
+            int threadId;
+            Assert.Equal(16, findAsync(finder, 1, 0, 6, 0, out threadId).Count);
+        }
     }
 }
