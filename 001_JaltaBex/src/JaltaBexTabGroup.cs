@@ -95,7 +95,7 @@ namespace JaltaBex {
 					btn.setTextColor (info.textUnSelect);
 				}
 				addButton (btn);
-				infoArr.Add (info);
+				infoArr [infoArr.Count - 1] = info;
 			}
 		}
 
@@ -106,6 +106,8 @@ namespace JaltaBex {
 			addChild (btn);
 			btn.addEventListener ("touch_ended", onTouchEventHandler);
 			btnArr.Add (btn);
+			// A button added on its own gets an empty tab info, so selecting it finds one.
+			infoArr.Add (new JaltaBexTabInfo ((string)null));
 			originalSize.X = btn.x + textureWidth / 2f;
 			updateButtonsAlign ();
 		}

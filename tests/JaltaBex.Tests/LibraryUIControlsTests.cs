@@ -172,6 +172,13 @@ namespace JaltaBexTests
                 Assert.Equal(Color.Gray, first.txt.fontColor);
                 Assert.Same(JaltaBexGame.getResource("s1_btn_1"), (first.children[0] as JaltaBexSprite).texture);
                 Assert.Same(JaltaBexGame.getResource("s1_btn_2"), (third.children[0] as JaltaBexSprite).texture);
+
+                // A button added later joins the centred row and can be selected.
+                tabs.addButton(new JaltaBexButton("s1_btn_1"));
+                fx.step(1.0 / 30);
+                touch("touch_began", 200 + step * 1.5f, 150);
+                touch("touch_ended", 200 + step * 1.5f, 150);
+                Assert.Equal(new[] { 2, 3 }, indexes.ToArray());
             }
             finally
             {
