@@ -322,6 +322,7 @@ namespace JaltaBex {
 			char str;
 			// Characters missing from the font draw as '?', so the font must contain '?'.
 			Glyph g = bmpFont.glyphDict ['?'];
+			Matrix turn = Matrix.CreateRotationZ (worldRotation);
 
 			for (int i = 0; i < len; i++) {
 				str = _text [i];
@@ -351,7 +352,7 @@ namespace JaltaBex {
 					tempX += g.width + g.xOffset + spacing + bmpFont.outline;	
 					// Glyph positions are local to the text's origin, then scaled, turned by the
 					// node's rotation and placed in world space.
-					pos = worldPosition + Vector2.Transform ((pos - origin) * worldScale, Matrix.CreateRotationZ (worldRotation));
+					pos = worldPosition + Vector2.Transform ((pos - origin) * worldScale, turn);
 					batch.Draw (bmpFont.texture, pos, g.bound, c, worldRotation, Vector2.Zero, worldScale, SpriteEffects.None, worldLayerDepth);
 				}
 				// size is computed but not read after the loop.

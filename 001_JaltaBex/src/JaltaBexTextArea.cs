@@ -186,6 +186,7 @@ namespace JaltaBex {
 
 			char str;
 			Glyph g = bmpFont.glyphDict ['?'];
+			Matrix turn = Matrix.CreateRotationZ (worldRotation);
 
 			for (int i = 0; i < len; i++) {
 				str = _content [i];
@@ -211,7 +212,7 @@ namespace JaltaBex {
 					pos.Y = tempY + g.yOffset + bmpFont.outline;
 
 					tempX += g.width + g.xOffset + spacing + bmpFont.outline;	
-					pos = worldPosition + Vector2.Transform ((pos - origin) * worldScale, Matrix.CreateRotationZ (worldRotation));
+					pos = worldPosition + Vector2.Transform ((pos - origin) * worldScale, turn);
 					batch.Draw (bmpFont.texture, pos, g.bound, c, worldRotation, Vector2.Zero, worldScale, SpriteEffects.None, worldLayerDepth);
 				}
 				size.Y = lineCount * (bmpFont.size + bmpFont.outline * 2 + lineSpacing);
