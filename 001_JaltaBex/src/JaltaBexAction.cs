@@ -4,6 +4,9 @@ using Microsoft.Xna.Framework.Graphics;
 
 namespace JaltaBex
 {
+	/// <summary>
+	/// Kinds of node actions, from movement to grouping and colour.
+	/// </summary>
 	public enum JaltaBexActionType
 	{
 		NONE = 0,
@@ -19,7 +22,9 @@ namespace JaltaBex
 		GROUP,
 		REMOVE_FROM_PARENT,
 		ANIMATE,
-		ROTATE
+		ROTATE,
+		MOVE,
+		SCALE_TO
 	}
 
      /**

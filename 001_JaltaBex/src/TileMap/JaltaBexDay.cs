@@ -11,6 +11,9 @@ namespace JaltaBex.TileMap
 		Night
 	}
     //-- 天为单位
+    /// <summary>
+    /// Calendar fields kept as plain ints.
+    /// </summary>
     public struct JaltaBexDay
     {
         /// <summary>
