@@ -453,11 +453,11 @@ namespace JaltaBex
             if (this.act != null)
             {
                 double curGameTime = gameTime.TotalGameTime.TotalSeconds;
-                // When the result is 1, onComplete runs before the action is cleared; an action
+                // When the result is STATE_FINISH, onComplete runs before the action is cleared; an action
                 // started inside the callback replaces it and is kept.
                 JaltaBexAction running = this.act;
                 int result = this.act.updateAction(curGameTime);
-                if (result == 1)
+                if (result == JaltaBexAction.STATE_FINISH)
                 {
                     if (this.onComplete != null)
                     {
@@ -468,13 +468,13 @@ namespace JaltaBex
                         this.removeAllActions();
                     }
                 }
-                else if (result == 2)
+                else if (result == JaltaBexAction.STATE_REMOVE)
                 {
                     if (this.onComplete != null)
                     {
                         this.onComplete();
                     }
-                    // When the result is 2, the node is detached with dispose true. Without a
+                    // When the result is STATE_REMOVE, the node is detached with dispose true. Without a
                     // parent nothing happens and the action stays set.
                     this.removeFromParent();
                 }
