@@ -104,7 +104,7 @@ namespace JaltaBex
 		/// child instances. Its update method is this one's, bound to the clone.
 		/// </summary>
 		public JaltaBexAction clone() {
-			JaltaBexAction a  = JaltaBexAction.createAction((float)duration);
+			JaltaBexAction a  = JaltaBexAction.createAction(duration);
 			a.type = this.type;
 			a.executeFunc = (JaltaBexActionExecuteHandler)Delegate.CreateDelegate (typeof(JaltaBexActionExecuteHandler), a, this.executeFunc.Method);
 			a.duration = this.duration;

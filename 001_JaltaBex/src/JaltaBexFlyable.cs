@@ -47,10 +47,10 @@ namespace JaltaBex
 			ancorPos = startPos;
 			position = startPos;
 			this.targetPos = targetPos;
-			R = (float)JaltaBexRandom.getRandomNum (30, 35);
+			R = JaltaBexRandom.getRandomNum (30, 35);
 			curR = R;
 			rotSpeed = R/100;
-			speedR = (float)JaltaBexRandom.getRandomNum (30, 50)/10;
+			speedR = JaltaBexRandom.getRandomNum (30, 50)/10;
 			// The spin direction depends on which half of the screen the item starts in, so items
 			// on the left turn the other way.
 			if (x < JaltaBexGame.gameWidth / 2) {
@@ -58,7 +58,7 @@ namespace JaltaBex
 			}
 			curRotSpeed = rotSpeed;
 			setScale (0.65f);
-			float t = (float)JaltaBexRandom.getRandomNum(25,35) / 100;
+			float t = JaltaBexRandom.getRandomNum(25,35) / 100;
 			JaltaBexAction scale1 = JaltaBexAction.scale (1.2f, t);
 			JaltaBexAction scale2 = JaltaBexAction.scale (1, t);
 			// Rising by R over 2t places the item at the top of a circle of radius R around
@@ -185,16 +185,16 @@ namespace JaltaBex
 			ancorPos = startPos;
 			position = startPos;
 			this.targetPos = targetPos;
-			R = (float)JaltaBexRandom.getRandomNum (30, 35);
+			R = JaltaBexRandom.getRandomNum (30, 35);
 			curR = R;
 			rotSpeed = R/100;
-			speedR = (float)JaltaBexRandom.getRandomNum (30, 50)/10;
+			speedR = JaltaBexRandom.getRandomNum (30, 50)/10;
 			if (x < JaltaBexGame.gameWidth / 2) {
 				rotSpeed = -rotSpeed;
 			}
 			curRotSpeed = rotSpeed;
 			this.setScale (0.65f);
-			float t = (float)JaltaBexRandom.getRandomNum(25,35) / 100;
+			float t = JaltaBexRandom.getRandomNum(25,35) / 100;
 			JaltaBexAction scale1 = JaltaBexAction.scale (1.2f, t);
 			JaltaBexAction scale2 = JaltaBexAction.scale (1, t);
 			JaltaBexAction move1 = JaltaBexAction.moveY (y - R, t * 2);

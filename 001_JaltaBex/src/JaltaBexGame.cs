@@ -89,7 +89,7 @@ namespace JaltaBex
 
         public static Vector2 screenSize
         {
-            get { return new Vector2((float)_fullWidth, (float)_fullHeight); }
+            get { return new Vector2(_fullWidth, _fullHeight); }
         }
 
         public static Vector2 centerPos
@@ -356,7 +356,7 @@ namespace JaltaBex
                 // shape. For a 1920×1080 screen and a design height of 480, the aspect ratio is
                 // about 1.78, so the game area is about 853 × 480.
                 _gameScale = _fullHeight / _designSize.height;
-                _gameWidth = (float)(_designSize.height * _aspectRatio);
+                _gameWidth = _designSize.height * _aspectRatio;
                 _gameHeight = _designSize.height;
             }
             else
@@ -366,7 +366,7 @@ namespace JaltaBex
                 // ratio is 0.5625, so the game area is 480 × about 853.
                 _gameScale = _fullWidth / _designSize.width;
                 _gameWidth = _designSize.width;
-                _gameHeight = (float)(_designSize.width / _aspectRatio);
+                _gameHeight = _designSize.width / _aspectRatio;
             }
 
             JaltaBexConsole.writeLine("Full Screen Size:" + _fullWidth + "," + _fullHeight + " AspectRatio:" + _aspectRatio);

@@ -93,7 +93,7 @@ namespace JaltaBex {
 		public void setRect (Rectangle rect)
 		{
 			this.rect = rect;
-			setOriginalSize(new Vector2((float)rect.Width, (float)rect.Height));
+			setOriginalSize(new Vector2(rect.Width, rect.Height));
 		}
 
 		public Rectangle scale9Grid {

@@ -231,8 +231,8 @@ namespace JaltaBex.Control
 			// 50, it lands at (30,40).
 			if (distance > holderRadius) {
 				float temp = distance - holderRadius; //大于外圈半径的部分
-				stick.x -= (float)xOffset / distance * temp; //根据外圈半径进行重设
-				stick.y -= (float)yOffset / distance * temp;
+				stick.x -= xOffset / distance * temp; //根据外圈半径进行重设
+				stick.y -= yOffset / distance * temp;
 			}
 		}
 
