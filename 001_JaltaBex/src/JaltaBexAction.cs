@@ -597,8 +597,7 @@ namespace JaltaBex
 		public static JaltaBexAction move( Vector2 pos, double time, string transition = null) {
 			JaltaBexAction ax = JaltaBexAction.moveX(pos.X, time, transition);
 			JaltaBexAction ay = JaltaBexAction.moveY(pos.Y, time, transition);
-			JaltaBexAction a = group (ax, ay);
-			return a;
+			return group (ax, ay);
 		}
 
 		public static JaltaBexAction scaleX(float x, double time, string transition = null) {
@@ -624,8 +623,7 @@ namespace JaltaBex
 		public static JaltaBexAction scale( float v, double time, string transition = null) {
 			JaltaBexAction ax = JaltaBexAction.scaleX(v, time, transition);
 			JaltaBexAction ay = JaltaBexAction.scaleY(v, time, transition);
-			JaltaBexAction a = group (ax, ay);
-			return a;
+			return group (ax, ay);
 		}
 
 		public static JaltaBexAction fadeAlpha(float v, double time, string transition = null) {

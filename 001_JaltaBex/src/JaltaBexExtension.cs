@@ -24,9 +24,7 @@ namespace JaltaBex
 			// Math.Round uses banker's rounding, so 2.5 gives 02 and 3.5 gives 04.
 			string second = ((int)Math.Round(d % 60)).ToString("D2");
 
-			string t = hour + ":" + minute + ":" + second;
-
-			return t;
+			return hour + ":" + minute + ":" + second;
 		}
 
 		public static string toMSString(this double d)
@@ -37,9 +35,7 @@ namespace JaltaBex
 			string minute = ((int)Math.Floor (d / 60.0)).ToString("D2");
 			string second = ((int)Math.Round(d % 60)).ToString("D2");
 
-			string t = minute + ":" + second;
-
-			return t;
+			return minute + ":" + second;
 		}
 
 		/// <summary>
@@ -55,8 +51,7 @@ namespace JaltaBex
 			int G = Convert.ToInt32 (g, 16);
 			int B = Convert.ToInt32 (b, 16);
 
-			Color c = new Color (R, G, B);
-			return c;
+			return new Color (R, G, B);
 		}
 	}
 }

@@ -811,8 +811,7 @@ namespace JaltaBex
         public long getTotalMemory()
         {
             Process process = Process.GetCurrentProcess();
-            long memBytes = process.PrivateMemorySize64;
-            return memBytes;
+            return process.PrivateMemorySize64;
         }
 
         static double _curGameTime = 0;
@@ -820,8 +819,7 @@ namespace JaltaBex
         public long getUTCTime()
         {
             DateTimeOffset dto = DateTimeOffset.UtcNow;
-            long milliseconds = dto.ToUnixTimeMilliseconds();
-            return milliseconds;
+            return dto.ToUnixTimeMilliseconds();
         }
 
         public void showTips(string msg, Color color, float fontSize = 20)

@@ -123,14 +123,8 @@ namespace JaltaBex
                 using WebResponse resp = await req.GetResponseAsync();
                 using Stream respStream = resp.GetResponseStream();
 
-                GraphicsDevice gd = JaltaBexGame.device;
-
-
-
-
                 // Creates the texture on JaltaBexGame.device; null is returned on any error.
-                Texture2D texture = Texture2D.FromStream(gd, respStream);
-                return texture;
+                return Texture2D.FromStream(JaltaBexGame.device, respStream);
             }
             catch (Exception ex)
             {

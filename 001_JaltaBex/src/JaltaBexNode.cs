@@ -87,8 +87,7 @@ namespace JaltaBex
             // worldScale, so it is only current after updateParamters has run. Example: gameScale
             // 2, worldPosition (100,50), worldScale (2,2), global (60,40) gives ((120,80) -
             // (100,50)) / 2 = (10,15). A zero worldScale component yields infinity or NaN.
-            Vector2 local = (global * JaltaBexGame.gameScale - this.worldPosition) / this.worldScale;
-            return local;
+            return (global * JaltaBexGame.gameScale - this.worldPosition) / this.worldScale;
         }
 
         public Vector2 localToGlobal(Vector2 local)
@@ -297,8 +296,7 @@ namespace JaltaBex
             get
             {
                 // Example: originalSize (64,32), sizeScale (2,2) and scale (0.5,0.5) give (64,32).
-                Vector2 size = (originalSize * sizeScale * scale);
-                return size;
+                return originalSize * sizeScale * scale;
             }
             set { setSize(value); }
         }
@@ -337,8 +335,7 @@ namespace JaltaBex
 
         public void setSize(float x, float y)
         {
-            Vector2 size = new Vector2(x, y);
-            setSize(size);
+            setSize(new Vector2(x, y));
         }
 
         // ============================================================

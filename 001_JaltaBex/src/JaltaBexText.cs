@@ -129,8 +129,7 @@ namespace JaltaBex {
 		}
 
 		public void setLocalizeText(string text) {
-			string str = JaltaBexLocalizedString.getString (text);
-			setText (str);
+			setText (JaltaBexLocalizedString.getString (text));
 		}
 
 		public virtual void setText(string text)
@@ -206,8 +205,7 @@ namespace JaltaBex {
 			if (spriteFont != null) {
 				return spriteFont.MeasureString (_text) * worldScale;
 			} else {
-				Vector2 size = bmpFont.measureString (_text, _spacing, _lineSpacing) * worldScale;
-				return size;
+				return bmpFont.measureString (_text, _spacing, _lineSpacing) * worldScale;
 			}
 		}
 
@@ -215,8 +213,7 @@ namespace JaltaBex {
 			if (spriteFont != null) {
 				return spriteFont.MeasureString (_text) * scale * sizeScale;
 			} else {
-				Vector2 size = bmpFont.measureString (_text, _spacing, _lineSpacing) * scale * sizeScale;
-				return size;
+				return bmpFont.measureString (_text, _spacing, _lineSpacing) * scale * sizeScale;
 			}
 		}
 

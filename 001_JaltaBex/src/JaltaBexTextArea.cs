@@ -111,16 +111,14 @@ namespace JaltaBex {
 				// Measures the wrapped content, so the height reflects inserted line breaks.
 				return spriteFont.MeasureString (_content);
 			}
-			Vector2 size = bmpFont.measureString (_content, _spacing, _lineSpacing);
-			return size;
+			return bmpFont.measureString (_content, _spacing, _lineSpacing);
 		}
 
 		public override Vector2 getWorldSize() {
 			if (spriteFont != null) {
 				return spriteFont.MeasureString (_content) * worldScale;
 			} else {
-				Vector2 size = bmpFont.measureString (_content, _spacing, _lineSpacing) * worldScale;
-				return size;
+				return bmpFont.measureString (_content, _spacing, _lineSpacing) * worldScale;
 			}
 		}
 
@@ -128,8 +126,7 @@ namespace JaltaBex {
 			if (spriteFont != null) {
 				return spriteFont.MeasureString (_content) * scale * sizeScale;
 			} else {
-				Vector2 size = bmpFont.measureString (_content, _spacing, _lineSpacing) * scale * sizeScale;
-				return size;
+				return bmpFont.measureString (_content, _spacing, _lineSpacing) * scale * sizeScale;
 			}
 		}
 

@@ -14,14 +14,12 @@ namespace JaltaBex
         {
             // "D" pads with leading zeros to bitCount digits, e.g. toIntStr(7, 2) gives "07".
             // Longer values are not cut.
-            string str = value.ToString("D" + bitCount);
-            return str;
+            return value.ToString("D" + bitCount);
         }
         public static string toFloatStr(double value, int leftCount)
         {
             // leftCount is the number of digits after the point, e.g. 3.14159 with 2 gives "3.14".
-            string str = value.ToString("F" + leftCount);
-            return str;
+            return value.ToString("F" + leftCount);
         }
 
         //获得时间戳
@@ -32,8 +30,7 @@ namespace JaltaBex
         public static DateTime convertTimeStampToDateTime(double time) {
             // The epoch is converted to local time before the milliseconds are added.
             DateTime dtStart = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
-            DateTime date = dtStart.AddMilliseconds(time);
-            return date;
+            return dtStart.AddMilliseconds(time);
         }
     }
 }

@@ -86,8 +86,7 @@ namespace JaltaBex.Platform {
         }
 
         public void showAllGames() {
-            string url = JaltaBexGameManager.releaseGameUrl;
-            JaltaBexNet.openURL(url);
+            JaltaBexNet.openURL(JaltaBexGameManager.releaseGameUrl);
         }
 
         public void showGameByURL(string url) {
@@ -95,8 +94,7 @@ namespace JaltaBex.Platform {
         }
 
         public void rateMyGame() {
-            string url = this.getGameUrl();
-            JaltaBexNet.openURL(url);
+            JaltaBexNet.openURL(this.getGameUrl());
         }
 
         /// <summary>

@@ -39,8 +39,7 @@ namespace JaltaBex.Platform
 			Android.Views.View v = activity.Window.DecorView.RootView;
 			v.DrawingCacheEnabled = true;
 			v.BuildDrawingCache ();
-			Bitmap b = v.GetDrawingCache (true);
-			return b;
+			return v.GetDrawingCache (true);
 		}
 		/// <summary>
 		/// Keeps the bitmap in curImg so the save step can write it.
@@ -105,8 +104,7 @@ namespace JaltaBex.Platform
 		public void showShareUI ()
 		{
 			// Shares the same link the rate prompt opens.
-			string url = JaltaBexGameManager.current.getGameUrl ();
-			showShareUI ("Share", url);
+			showShareUI ("Share", JaltaBexGameManager.current.getGameUrl ());
 		}
 	}
 }
