@@ -118,27 +118,27 @@ namespace JaltaBex
 				currentNode.state = 1;
 
 				while (true) {
-					addPathNodeToCloseList (currentX + 1, currentY, currentNode);
-					addPathNodeToCloseList (currentX, currentY - 1, currentNode);
-					addPathNodeToCloseList (currentX, currentY + 1, currentNode);
-					addPathNodeToCloseList (currentX - 1, currentY, currentNode);
+					addPathNodeToOpenList (currentX + 1, currentY, currentNode);
+					addPathNodeToOpenList (currentX, currentY - 1, currentNode);
+					addPathNodeToOpenList (currentX, currentY + 1, currentNode);
+					addPathNodeToOpenList (currentX - 1, currentY, currentNode);
 					if (dirs == 6) {
 						// In six-direction mode the two extra diagonals sit on the left or the
 						// right side, chosen per node by bLeft.
 						if (currentNode.bLeft) {
-							addPathNodeToCloseList (currentX - 1, currentY - 1, currentNode);
-							addPathNodeToCloseList (currentX - 1, currentY + 1, currentNode);
+							addPathNodeToOpenList (currentX - 1, currentY - 1, currentNode);
+							addPathNodeToOpenList (currentX - 1, currentY + 1, currentNode);
 						} else {
-							addPathNodeToCloseList (currentX + 1, currentY - 1, currentNode);
-							addPathNodeToCloseList (currentX + 1, currentY + 1, currentNode);
+							addPathNodeToOpenList (currentX + 1, currentY - 1, currentNode);
+							addPathNodeToOpenList (currentX + 1, currentY + 1, currentNode);
 						}
 					} else if (dirs == 8) {
 						// Diagonal steps cost 14 against 10 for straight steps, about 10 times the
 						// square root of 2.
-						addPathNodeToCloseList (currentX + 1, currentY + 1, currentNode,14);
-						addPathNodeToCloseList (currentX + 1, currentY - 1, currentNode,14);
-						addPathNodeToCloseList (currentX - 1, currentY + 1, currentNode,14);
-						addPathNodeToCloseList (currentX - 1, currentY - 1, currentNode,14);
+						addPathNodeToOpenList (currentX + 1, currentY + 1, currentNode,14);
+						addPathNodeToOpenList (currentX + 1, currentY - 1, currentNode,14);
+						addPathNodeToOpenList (currentX - 1, currentY + 1, currentNode,14);
+						addPathNodeToOpenList (currentX - 1, currentY - 1, currentNode,14);
 					}
 
 					if (openList.Count > 0) {
@@ -169,7 +169,7 @@ namespace JaltaBex
 				}
 			}
 		}
-		void addPathNodeToCloseList(int posX,int posY,JaltaBexAStarPathInfo parent,int valueG=10){
+		void addPathNodeToOpenList(int posX,int posY,JaltaBexAStarPathInfo parent,int valueG=10){
 			if (posX >= width || posX < 0 || posY >= height || posY < 0) {
 			} else {
 				int posIndex = posX + posY * width;

@@ -223,8 +223,8 @@ namespace JaltaBex{
 			{
 				_text = new JaltaBexText();
 				// Font size follows half the up texture height, not the current button size.
-				var wSize = this._upTexture.Height;
-				_text.setFontSize( wSize / 2f );
+				var upHeight = this._upTexture.Height;
+				_text.setFontSize( upHeight / 2f );
 				this.addChild(_text);
 				_text.isTouchEnabled = false;
 			}

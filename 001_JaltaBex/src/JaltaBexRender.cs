@@ -13,7 +13,7 @@ namespace JaltaBex
         private static JaltaBexRender _render = null;
         private GraphicsDevice gd = null;
         private SpriteBatch gameBatch, uiBatch;
-        private DepthStencilState stencilAlways, stencilKeepIfZero;
+        private DepthStencilState stencilAlways, stencilKeepIfOne;
         private List<JaltaBexLight> lights = new List<JaltaBexLight>();
         private List<JaltaBexStencilBufferInfo> stencilBuffers = new List<JaltaBexStencilBufferInfo>();
 
@@ -66,13 +66,13 @@ namespace JaltaBex
             stencilAlways.ReferenceStencil = 1;
             stencilAlways.DepthBufferEnable = false;
 
-            stencilKeepIfZero = new DepthStencilState();
-            stencilKeepIfZero.StencilEnable = true;
+            stencilKeepIfOne = new DepthStencilState();
+            stencilKeepIfOne.StencilEnable = true;
             // Draws content only where the stencil is 1, which is where the mask drew.
-            stencilKeepIfZero.StencilFunction = CompareFunction.Equal;
-            stencilKeepIfZero.StencilPass = StencilOperation.Keep;
-            stencilKeepIfZero.ReferenceStencil = 1;
-            stencilKeepIfZero.DepthBufferEnable = false;
+            stencilKeepIfOne.StencilFunction = CompareFunction.Equal;
+            stencilKeepIfOne.StencilPass = StencilOperation.Keep;
+            stencilKeepIfOne.ReferenceStencil = 1;
+            stencilKeepIfOne.DepthBufferEnable = false;
 
             Vector2 screenSize = new Vector2(gd.PresentationParameters.BackBufferWidth, gd.PresentationParameters.BackBufferHeight);
             Matrix projection = Matrix.CreateOrthographicOffCenter (0f, screenSize.X, screenSize.Y, 0f, 0f, 1f);
@@ -145,7 +145,7 @@ namespace JaltaBex
             uiBatch.Begin(SpriteSortMode.Immediate,
                 BlendState.AlphaBlend, 
                 samplerState,
-                stencilKeepIfZero);
+                stencilKeepIfOne);
 
             info.maskNode.drawStencil(uiBatch);
 

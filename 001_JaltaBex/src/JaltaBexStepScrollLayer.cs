@@ -9,8 +9,8 @@ namespace JaltaBex {
     public class JaltaBexStepScrollLayer : JaltaBexMaskNode
     {
 		private int _maxShowNum = 5;
-		private float _width = 0f;
-		private float _height = 00f;
+		private float _halfWidth = 0f;
+		private float _halfHeight = 0f;
 		public bool touchChildren = false;
 		private float _curX = 0f;
 		private bool _bMouseDown = false;
@@ -29,10 +29,10 @@ namespace JaltaBex {
 			_maxShowNum = maxShowNum;
 			// Stores half extents, since the layer is centred on its position and touches are
 			// tested against ±half size.
-			_width = width / 2f;
-			_height = height / 2f;
+			_halfWidth = width / 2f;
+			_halfHeight = height / 2f;
 			// Item spacing: with width 500 and 5 shown, offsetX = 250 / 5 = 50.
-			offsetX = _width / maxShowNum;
+			offsetX = _halfWidth / maxShowNum;
 
 			// Listens on the scene so dragging keeps tracking after the finger leaves the layer.
 			JaltaBexGame.current.scene.addEventListener ("touch_move", onTouchMove);
@@ -120,10 +120,10 @@ namespace JaltaBex {
 
 		public override bool updateTouchEvent (string type, Vector2 pos)
 		{
-			float ox = -_width;
-			float oy = -_height;
-			float ox1 = _width;
-			float oy1 = _height;
+			float ox = -_halfWidth;
+			float oy = -_halfHeight;
+			float ox1 = _halfWidth;
+			float oy1 = _halfHeight;
 
 			Vector2 local = globalToLocal (pos);
 			if (local.X >= ox && local.X <= ox1 && local.Y >= oy && local.Y <= oy1) {

@@ -47,10 +47,10 @@ namespace JaltaBex {
 			offsetX = spaceX;
 			_textureUp = textureUp;
 			_textureDown = textureSelect;
-			Texture2D text = JaltaBexGame.getResource (textureUp);
-			if (text != null) {
-				this.textureWidth = text.Width;
-				this.originalSize.Y = text.Height;
+			Texture2D texture = JaltaBexGame.getResource (textureUp);
+			if (texture != null) {
+				this.textureWidth = texture.Width;
+				this.originalSize.Y = texture.Height;
 			}
 			addKeys (keyArr);
 			setTabIndex (0);

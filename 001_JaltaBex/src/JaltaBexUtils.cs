@@ -10,16 +10,16 @@ namespace JaltaBex
             return key + "_en";
         }
         //转化成几位int
-        public static string toIntStr(int value,int bitCount)
+        public static string toIntStr(int value,int digitCount)
         {
-            // "D" pads with leading zeros to bitCount digits, e.g. toIntStr(7, 2) gives "07".
+            // "D" pads with leading zeros to digitCount digits, e.g. toIntStr(7, 2) gives "07".
             // Longer values are not cut.
-            return value.ToString("D" + bitCount);
+            return value.ToString("D" + digitCount);
         }
-        public static string toFloatStr(double value, int leftCount)
+        public static string toFloatStr(double value, int decimalCount)
         {
-            // leftCount is the number of digits after the point, e.g. 3.14159 with 2 gives "3.14".
-            return value.ToString("F" + leftCount);
+            // decimalCount is the number of digits after the point, e.g. 3.14159 with 2 gives "3.14".
+            return value.ToString("F" + decimalCount);
         }
 
         //获得时间戳

@@ -159,9 +159,9 @@ namespace JaltaBex.TileMap
         /// starts again at 0, which also sets the hour, minute and state.
         /// </summary>
         public void setDate(int year, int month, int date, int hour) {
-            DateTime testDate = new DateTime(year, month, date, hour, 0, 0);
-            this._date = testDate;
-            this._timeOffset = JaltaBexUtils.getTimeStamp(testDate);
+            DateTime startDate = new DateTime(year, month, date, hour, 0, 0);
+            this._date = startDate;
+            this._timeOffset = JaltaBexUtils.getTimeStamp(startDate);
             this.totalTime = 0;
         }
         public DateTime getDate()
