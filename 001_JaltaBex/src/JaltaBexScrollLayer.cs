@@ -124,20 +124,20 @@ namespace JaltaBex
 			// Items are centred in the layer, so the grid starts after the centring offset.
 			float curX = this._container.x + (_width - _containerSize.width) / 2;
 			if (p.X >= curX && p.X <= curX + _containerSize.width) {
-				int curX2 = (int)Math.Floor((p.X - curX) / _gridWidth);
-				if (curX2 < _wGrids) {
+				int column = (int)Math.Floor((p.X - curX) / _gridWidth);
+				if (column < _wGrids) {
 					float curY = -_container.y;
-					float curY2 = p.Y + curY;
-					int curY3 = (int)Math.Floor(curY2 / _gridHeight);
-					int index = curX2 + curY3 * _wGrids;
+					float contentY = p.Y + curY;
+					int row = (int)Math.Floor(contentY / _gridHeight);
+					int index = column + row * _wGrids;
 
 					if (index >= 0 && index < _container.children.Count) {
 						JaltaBexNode item = _container.children[index];
 						if(item != null) {
-							JaltaBexScrollItem item2 = item as JaltaBexScrollItem;
-							dispatchEvent ("touch_item", type, item2);
+							JaltaBexScrollItem scrollItem = item as JaltaBexScrollItem;
+							dispatchEvent ("touch_item", type, scrollItem);
 							if (type == "touch_began") {
-								currentClickItem = item2;
+								currentClickItem = scrollItem;
 							}
 							return true;
 						}

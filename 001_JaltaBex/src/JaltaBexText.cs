@@ -316,18 +316,18 @@ namespace JaltaBex {
 
 			int len = _text.Length;
 
-			char str;
+			char ch;
 			// Characters missing from the font draw as '?', so the font must contain '?'.
 			Glyph g = bmpFont.glyphDict ['?'];
 			Matrix turn = Matrix.CreateRotationZ (worldRotation);
 
 			for (int i = 0; i < len; i++) {
-				str = _text [i];
-				if (str == '\r') {
+				ch = _text [i];
+				if (ch == '\r') {
 					continue;
 				}
 
-				if (str == '\n') {
+				if (ch == '\n') {
 					lineCount += 1;
 					if (tempX > size.X) {
 						size.X = tempX;
@@ -336,8 +336,8 @@ namespace JaltaBex {
 					// Each line advances by font size plus outline on both sides plus lineSpacing.
 					tempY = (lineCount - 1) * (bmpFont.size + bmpFont.outline * 2 + lineSpacing);
 				} else {
-					if (bmpFont.glyphDict.ContainsKey (str)) {
-						g = bmpFont.glyphDict [str];
+					if (bmpFont.glyphDict.ContainsKey (ch)) {
+						g = bmpFont.glyphDict [ch];
 					} else {
 						g = bmpFont.glyphDict ['?'];
 					}

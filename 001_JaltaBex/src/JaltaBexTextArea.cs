@@ -62,14 +62,14 @@ namespace JaltaBex {
 			int len = text.Length;
 			int lastIndex = -1;
 			Vector2 size;
-			char temp;
+			char ch;
 			for (int i=0; i<len; i++) {
-				temp = text [i];
-				if (temp == '\r') {
+				ch = text [i];
+				if (ch == '\r') {
 					continue;
-				} else if (temp == '\n') {
+				} else if (ch == '\n') {
 					// A line ended by an explicit newline counts as a line too.
-					_content = _content + str + temp;
+					_content = _content + str + ch;
 					_lineArr.Add (str);
 					str = "";
 					lastIndex = i;
@@ -181,17 +181,17 @@ namespace JaltaBex {
 
 			int len = _content.Length;
 
-			char str;
+			char ch;
 			Glyph g = bmpFont.glyphDict ['?'];
 			Matrix turn = Matrix.CreateRotationZ (worldRotation);
 
 			for (int i = 0; i < len; i++) {
-				str = _content [i];
-				if (str == '\r') {
+				ch = _content [i];
+				if (ch == '\r') {
 					continue;
 				}
 
-				if (str == '\n') {
+				if (ch == '\n') {
 					lineCount += 1;
 					if (tempX > size.X) {
 						size.X = tempX;
@@ -199,8 +199,8 @@ namespace JaltaBex {
 					tempX = 0;
 					tempY = (lineCount - 1) * (bmpFont.size + bmpFont.outline * 2 + lineSpacing);
 				} else {
-					if (bmpFont.glyphDict.ContainsKey (str)) {
-						g = bmpFont.glyphDict [str];
+					if (bmpFont.glyphDict.ContainsKey (ch)) {
+						g = bmpFont.glyphDict [ch];
 					} else {
 						g = bmpFont.glyphDict ['?'];
 					}

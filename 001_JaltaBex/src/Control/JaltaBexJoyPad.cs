@@ -44,15 +44,15 @@ namespace JaltaBex.Control
 			// Screen y grows downward, so positive angles point down: atan2(1,0) gives 90 degrees,
 			// which is Down.
 			double atan = Math.Atan2 (gy, gx);
-			double ratate = atan / Math.PI * 180;
+			double degrees = atan / Math.PI * 180;
 			JaltaBexJoyPadState type;
-			if (ratate > -45 && ratate <= 45) {
+			if (degrees > -45 && degrees <= 45) {
 				//right
 				type = JaltaBexJoyPadState.Right;
-			} else if (ratate > 45 && ratate <= 135) {
+			} else if (degrees > 45 && degrees <= 135) {
 				//down
 				type = JaltaBexJoyPadState.Down;
-			} else if (ratate > -135 && ratate <= -45) {
+			} else if (degrees > -135 && degrees <= -45) {
 				//up
 				type = JaltaBexJoyPadState.Up;
 			} else {

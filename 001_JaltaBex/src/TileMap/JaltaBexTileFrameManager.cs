@@ -43,19 +43,19 @@ namespace JaltaBex.TileMap
                 {
                     List<JaltaBexTileFrame> arr = new List<JaltaBexTileFrame>();
                     int texWidth = texture.Width;
-                    int texHeigth = texture.Height;
+                    int texHeight = texture.Height;
                     int total = cols * rows;
                     int itemWidth = texWidth / cols;
-                    int itemHeight = texHeigth / rows;
+                    int itemHeight = texHeight / rows;
                     for (int i = 0; i < total; i++)
                     {
                         // e.g. cols 4 and 32 px cells: i 5 lands at (32, 32).
                         int ix = i % cols * itemWidth;
                         int iy = i / cols * itemHeight;
-                        JaltaBexTileFrame obj = new JaltaBexTileFrame();
-                        obj.texture = texture;
-                        obj.rect = new Rectangle(ix, iy, itemWidth, itemHeight);
-                        arr.Add(obj);
+                        JaltaBexTileFrame frame = new JaltaBexTileFrame();
+                        frame.texture = texture;
+                        frame.rect = new Rectangle(ix, iy, itemWidth, itemHeight);
+                        arr.Add(frame);
                     }
                     dict[name] = arr;
                 }

@@ -27,9 +27,9 @@ namespace JaltaBex.TileMap {
         /// Re-pads every named atlas in turn. Note the argument order differs from the single-name
         /// overload: margin and spacing come first here because params must be last.
         /// </summary>
-        public void resetTextureAtlas(int magrin = 1, int spacing = 2, params string[] arr) {
+        public void resetTextureAtlas(int margin = 1, int spacing = 2, params string[] arr) {
             for (int i = 0; i < arr.Length; i++) {
-                resetTextureAtlas(arr[i], magrin, spacing);
+                resetTextureAtlas(arr[i], margin, spacing);
             }
         }
 
@@ -79,21 +79,21 @@ namespace JaltaBex.TileMap {
 
                 tex.GetData<Color>(arr);
 
-                for (int je = 0; je < lw; je++) {
+                for (int col = 0; col < lw; col++) {
 
-                    for (int je2 = 0; je2 < lh; je2++) {
+                    for (int row = 0; row < lh; row++) {
 
-                        for (int je3 = 0; je3 < tw; je3++) {
+                        for (int px = 0; px < tw; px++) {
 
-                            for (int je4 = 0; je4 < th; je4++) {
+                            for (int py = 0; py < th; py++) {
 
-                                int twi = je * tw + je3;
-                                int thi = je2 * th + je4;
+                                int twi = col * tw + px;
+                                int thi = row * th + py;
 
                                 // Destination x shifts each column by the margin plus one spacing
                                 // per preceding column.
-                                int ntwi = je * tw + margin + je3 + je * spacing;
-                                int nthi = je2 * th + margin + je4 + je2 * spacing;
+                                int ntwi = col * tw + margin + px + col * spacing;
+                                int nthi = row * th + margin + py + row * spacing;
 
                                 index = twi + thi * w;
 
@@ -107,32 +107,32 @@ namespace JaltaBex.TileMap {
                                 // spacing, including the four corners; this needs margin and
                                 // spacing of at least 1, or the writes land inside neighbouring
                                 // tiles or outside the array.
-                                if (je3 == 0) {
+                                if (px == 0) {
                                     index = ntwi - 1 + nthi * cw;
                                     arr2[index] = c;
-                                    if (je4 == 0) {
+                                    if (py == 0) {
                                         index = ntwi - 1 + (nthi - 1) * cw;
                                         arr2[index] = c;
                                     }
-                                } else if (je3 == tw - 1) {
+                                } else if (px == tw - 1) {
                                     index = ntwi + 1 + nthi * cw;
                                     arr2[index] = c;
-                                    if (je4 == 0) {
+                                    if (py == 0) {
                                         index = ntwi + 1 + (nthi - 1) * cw;
                                         arr2[index] = c;
                                     }
                                 }
 
-                                if (je4 == 0) {
+                                if (py == 0) {
                                     index = ntwi + (nthi - 1) * cw;
                                     arr2[index] = c;
-                                } else if (je4 == th - 1) {
+                                } else if (py == th - 1) {
                                     index = ntwi + (nthi + 1) * cw;
                                     arr2[index] = c;
-                                    if (je3 == 0) {
+                                    if (px == 0) {
                                         index = ntwi - 1 + (nthi + 1) * cw;
                                         arr2[index] = c;
-                                    } else if (je3 == tw - 1) {
+                                    } else if (px == tw - 1) {
                                         index = ntwi + 1 + (nthi + 1) * cw;
                                         arr2[index] = c;
                                     }

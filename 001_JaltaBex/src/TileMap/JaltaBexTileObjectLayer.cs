@@ -49,15 +49,15 @@ namespace JaltaBex.TileMap {
 				return;
 			}
 			int vLen = this.tileArr.Count;
-			JaltaBexTile _info_;
+			JaltaBexTile tile;
             for (int vi = 0; vi < vLen; vi++) {
-                _info_ = this.tileArr[vi];
-                if (_info_.isVisible) {
+                tile = this.tileArr[vi];
+                if (tile.isVisible) {
                     this.drawCount++;
                     // Every visible tile uses the layer's colour and alpha, not the object's own
                     // colour.
-                    batch.Draw(_info_.texture, _info_.renderPos * scale, _info_.rect, color * alpha, _info_.rotation,
-                        _info_.origin, scale, SpriteEffects.None, _info_.layerDepth);
+                    batch.Draw(tile.texture, tile.renderPos * scale, tile.rect, color * alpha, tile.rotation,
+                        tile.origin, scale, SpriteEffects.None, tile.layerDepth);
                 }
             }
         }

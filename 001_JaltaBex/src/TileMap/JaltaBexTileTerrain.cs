@@ -83,16 +83,16 @@ namespace JaltaBex.TileMap {
         /// enumeration order is not defined, so with several such ids the pick is not fixed.
         /// </summary>
         public int getTerrainCenter(int index) {
-            int pi = 0;
+            int matchCount = 0;
             foreach (KeyValuePair<string, List<int>> kv in this.infoDict) {
-                pi = 0;
+                matchCount = 0;
                 List<int> arr = this.infoDict[kv.Key];
                 for (int vi = 0; vi < arr.Count; vi++) {
                     if (arr[vi] == index) {
-                        pi++;
+                        matchCount++;
                     }
                 }
-                if (pi == arr.Count) {
+                if (matchCount == arr.Count) {
                     // Keys are always written from int.ToString() in addTerrain, so the parse
                     // succeeds.
                     return int.Parse(kv.Key);
@@ -133,23 +133,22 @@ namespace JaltaBex.TileMap {
 
         public int getMatchTerrain(int fixedId, List<int> matchDre) {
             var arr = infoDict[fixedId.ToString()];
-            int maxIndex = 0;
-            int explvalue = -1;
+            int maxMatches = 0;
+            int bestId = -1;
             foreach (KeyValuePair<string, List<int>> kv in this.infoDict) {
-                var arr2 = infoDict[kv.Key];
-                int pi = 0;
+                int matchCount = 0;
                 int j = 0;
                 for (int i = 0; i < matchDre.Count; i++) {
                     j = int.Parse(kv.Key);
                     bool ret = checkMatch(fixedId, j, matchDre[i]);
-                    if (ret) pi++;
+                    if (ret) matchCount++;
                 }
-                if (pi > maxIndex) {
-                    maxIndex = pi;
-                    explvalue = j;
+                if (matchCount > maxMatches) {
+                    maxMatches = matchCount;
+                    bestId = j;
                 }
             }
-            return explvalue;
+            return bestId;
         }
 
 
