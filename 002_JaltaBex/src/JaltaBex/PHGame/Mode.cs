@@ -13,7 +13,7 @@ namespace JaltaBex.PHGame
         public static int Classic = 1;
         public static int Timing = Classic+1;
         public static int Challenge = Timing+1;
-        public static int curMode = 1;
+        public static int curMode = Classic;
         public static int BestClassic = 0;
         public static int BestTiming = 0;
         public static double BestChallenge = 100000;

@@ -241,7 +241,7 @@ namespace JaltaBex.PHGame
 			BrickMode.key = "hex_";
 				
 			// The board is 20 px narrower than the screen and never wider than maxBoardSize.
-			float scW = JaltaBexGame.gameWidth / 1f;
+			float scW = JaltaBexGame.gameWidth;
 
 			boardSizeW = scW - 20f;
 
@@ -259,7 +259,7 @@ namespace JaltaBex.PHGame
 			// This scales the dragged piece against its 160 px reference size, at 90 percent.
 			selectBrickScale = brickW / 160 * 0.9f;
 
-			brickSpaceX = brickW + 2;
+			brickSpaceX = brickW + SPACE;
 			brickSpaceY = brickSpaceX / BrickMode.spaceRate;
 
 			hexSize.X = brickW - 1;
@@ -1870,7 +1870,7 @@ namespace JaltaBex.PHGame
 				float initScale = JaltaBexRandom.getRandomNum (75, 101);
 				initScale = initScale / 100;
 
-				float time = (float)JaltaBexRandom.getRandomNum (0, 30) / 100 + 0.3f;
+				float time = JaltaBexRandom.getRandomNum (0, 30) / 100 + 0.3f;
 
 					overLay.setScale (initScale);
 				JaltaBexAction action1 = JaltaBexAction.move (new Vector2(toPosX,toPosY), time);

@@ -139,7 +139,7 @@ namespace JaltaBex.PHGame
 				if(rotSpeed<0)
 					rotation = (float)Math.PI- rot;
 				else
-					rotation   = (float)(-rot) ;
+					rotation   = -rot ;
 				x = ancorPos.X + X;
 				// Screen Y grows downward, so the sine term is subtracted.
 				y = ancorPos.Y - Y;

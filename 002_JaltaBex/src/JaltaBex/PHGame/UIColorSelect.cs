@@ -54,7 +54,7 @@ namespace JaltaBex.PHGame
 
 		void createButton()
 		{
-			if (index > 35)
+			if (index > HexColorManager.COLOR_COUNT)
 			{
 				JaltaBexTime.removeTime (timeId);
 				timeId = 0;
