@@ -12,16 +12,16 @@ namespace PopHexagon
         {         
             base.OnCreate(bundle);
             // The placeholder unit IDs are passed straight through to the ad manager.
-            var bannerAdUnitID = "ca-app-pub-0000000000000000~0000000000";
+            var appId = "ca-app-pub-0000000000000000~0000000000";
             
-            var an1="ca-app-pub-0000000000000000/0000000001";
-            var an2="ca-app-pub-0000000000000000/0000000002";
+            var bannerId="ca-app-pub-0000000000000000/0000000001";
+            var interstitialId="ca-app-pub-0000000000000000/0000000002";
      
             var mainGame=new Game1();
             // The ad manager gets the game's view, which the MonoGame Game registers as a service
             // when it is constructed.
             View adView = (View)mainGame.Services.GetService(typeof(View));
-            JaltaBexAdManager.getInstance().initAdmobAd(adView, bannerAdUnitID, an1, an2,"ca-app-pub-0000000000000000/0000000003", false);
+            JaltaBexAdManager.getInstance().initAdmobAd(adView, appId, bannerId, interstitialId,"ca-app-pub-0000000000000000/0000000003", false);
               
             // Run starts the game loop, so it must come after the ads are set up.
             mainGame.Run();

@@ -338,7 +338,7 @@ namespace JaltaBex.PHGame
 
 			// The game starts 0.25 s after the scene is built, so the scene is up before startGame
 			// runs.
-			JaltaBexTime.setTimeout (new JaltaBexTimeEventHandler(startGameAfterOneSeconds), 0.25);
+			JaltaBexTime.setTimeout (new JaltaBexTimeEventHandler(startGameAfterDelay), 0.25);
 			showRewards ();
 
 			base.addEventListener ("touch_began",new JaltaBexEventHandler(onGameTouchEventHander));
@@ -349,7 +349,7 @@ namespace JaltaBex.PHGame
 
 		}
 			
-		public void startGameAfterOneSeconds()
+		public void startGameAfterDelay()
 		{
 			startGame (Mode.curMode);
 		}
@@ -1192,7 +1192,7 @@ namespace JaltaBex.PHGame
 					}
 					for (int cnt = 0; cnt < lineCount; cnt ++) {
 						caculateCnt++;
-						if (checkMatchInfoEmpty2 (modeArr, cnt,lineIndex)) {
+						if (checkPutAbledAt (modeArr, cnt,lineIndex)) {
 							JaltaBexConsole.writeLine ("caculateCnt:",caculateCnt);
 							return false;
 						}
@@ -1399,7 +1399,7 @@ namespace JaltaBex.PHGame
 		/// neighbouring row depends on whether that row is longer or shorter, so it changes at the
 		/// middle row 4. Every filled slot must land on an existing empty cell.
 		/// </summary>
-		public bool checkMatchInfoEmpty2(int[] arr, int ix,int iy)
+		public bool checkPutAbledAt(int[] arr, int ix,int iy)
 		{
 			int cnt = arr.Length;
 			int caculateCnt = 0;

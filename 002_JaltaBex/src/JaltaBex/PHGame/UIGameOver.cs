@@ -162,9 +162,9 @@ namespace JaltaBex.PHGame
 				string nm = btnNameArr[i];
 				// Angles -30, 30, 90, 150, 210 degrees place the five icons around the play button
 				// at radius 55; Y is negated because screen Y grows downward.
-				double radius = (i*60 - 30)/180f*Math.PI;
-				float dx = (float)(disVal*Math.Cos(radius));
-				float dy = (float)(disVal*Math.Sin(radius));
+				double angle = (i*60 - 30)/180f*Math.PI;
+				float dx = (float)(disVal*Math.Cos(angle));
+				float dy = (float)(disVal*Math.Sin(angle));
 
 				float posX = dx + offsetX;
 				float posY = -dy + offsetY;
@@ -183,9 +183,9 @@ namespace JaltaBex.PHGame
 			for (int i = 0; i < btnNameArr.Length; i++)
 			{
 				string nm = btnNameArr[i];
-				double radius = (i*60-30)/180f*Math.PI;
-				float dx = (float)(disVal*Math.Cos(radius));
-				float dy = (float)(disVal*Math.Sin(radius));
+				double angle = (i*60-30)/180f*Math.PI;
+				float dx = (float)(disVal*Math.Cos(angle));
+				float dy = (float)(disVal*Math.Sin(angle));
 
 				float posX = dx + offsetX;
 				float posY = offsetY - dy;
