@@ -140,8 +140,7 @@ namespace JaltaBex.PHGame
 		public int[] getResumeModeData(int index)
 		{ 
 			string key = Key.MODE_DATA +"_"+ index;
-			int[] arr = JaltaBexGameData.current.getIntArrData (key);
-			return arr;
+			return JaltaBexGameData.current.getIntArrData (key);
 		}
 
 		/// <summary>
@@ -373,8 +372,7 @@ namespace JaltaBex.PHGame
 			if (base.getUIObjectByName (name) == null) {
 				Vector2 rewardPos = new Vector2 (JaltaBexGame.gameWidth / 2 - boardSize.X / 2 + 36, boardPos.Y - boardSize.Y / 2 - 30);
 
-				string btnName = "icon_hongbao";
-				reward = new JaltaBexButton (btnName, null, null);
+				reward = new JaltaBexButton ("icon_hongbao", null, null);
 
 				base.addUIObject (reward);
 				reward.position = rewardPos;
@@ -459,8 +457,7 @@ namespace JaltaBex.PHGame
 			if (node == null) {
 				Vector2 rewardPos = new Vector2 (JaltaBexGame.gameWidth / 2 + boardSize.X / 2 - 36, boardPos.Y - boardSize.Y / 2 - 30);
 
-				string btnName = "icon_hongbao";
-				reward = new JaltaBexButton (btnName, null, null);
+				reward = new JaltaBexButton ("icon_hongbao", null, null);
 
 				base.addUIObject (reward);
 				reward.position = rewardPos;
@@ -967,8 +964,6 @@ namespace JaltaBex.PHGame
 
 		public void makeThreeMode(bool isResume = false)
 		{
-			float doorW = 100;
-
 			// The brick pool is reset before new pieces are drawn for the three slots.
 			BrickData.getInstance ().resetBrick ();
 
@@ -1374,8 +1369,7 @@ namespace JaltaBex.PHGame
 			if (iy >= 0 && iy < 9 && ix >= 0 && ix < indexCount) {
 				int index = ix + indexOffset;
 				if (index >= 0 && index < matchInfoArr.Count) {
-					JaltaBexMatchObjectInfo info = matchInfoArr [index];
-					return info;
+					return matchInfoArr [index];
 				}
 			}
 			return null;
@@ -1694,8 +1688,6 @@ namespace JaltaBex.PHGame
 				JaltaBexContainer uiLayer = base.getUIObjectByName(name) as JaltaBexContainer;
 				string name1 = "hex_"+i;
 				JaltaBexNode ph = uiLayer.getChildByName(name1);
-				string name2 = "button_"+i;
-				JaltaBexNode btn = uiLayer.getChildByName(name2);
 				if (ph != null) {
 					ph.removeFromParent (true);
 				}
@@ -1732,8 +1724,7 @@ namespace JaltaBex.PHGame
 
 		public void submiteScoreToGameCenter()
 		{
-			int cur_score = scoreForward;
-			JaltaBexGameCenterManager.getInstance ().submitScoreById (getRankId (), cur_score);
+			JaltaBexGameCenterManager.getInstance ().submitScoreById (getRankId (), scoreForward);
 		}
 
 		private void onGameTouchEventHander(JaltaBexEvent e)

@@ -16,7 +16,6 @@ namespace JaltaBex.PHGame
 			var spr = new JaltaBexSprite(PopHexagon.skin + "brick_select_bg");
 			this.addChild(spr);
  
-			int colorType = PopHexagon.getInstance().brickType; 
 			for (int i = 1; i <= 5; i++)
 			{
 				// Buttons at i = 1..5 sit at -184, -92, 0, 92, 184, centred on the layer.

@@ -1,5 +1,4 @@
 using Microsoft.Xna.Framework;
-using RectangleF = Microsoft.Xna.Framework.Rectangle;
 
 namespace JaltaBex.PHGame
 {

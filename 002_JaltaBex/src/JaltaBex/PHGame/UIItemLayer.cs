@@ -1,5 +1,4 @@
 using Microsoft.Xna.Framework;
-using RectangleF = Microsoft.Xna.Framework.Rectangle;
 
 namespace JaltaBex.PHGame
 {
@@ -28,8 +27,7 @@ namespace JaltaBex.PHGame
 			for (var i = 0; i < productArr.Length; i++)
 			{
 				var pd = productArr [i];
-				var obj = data.getGameData (pd);
-				if(obj==null)
+				if(data.getGameData (pd)==null)
 				{
 					data.setGameData(pd, 1,false);
 				}
