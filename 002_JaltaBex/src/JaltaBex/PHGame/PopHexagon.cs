@@ -316,8 +316,8 @@ namespace JaltaBex.PHGame
 
 			JaltaBexAudioManager.getInstance ().setTouchSound ("s_click_2");
 			if (JaltaBexAudioManager.getInstance ().isEnabled) {
-				int cnti = JaltaBexRandom.getRandomInt(0,musicArr.Length);
-				JaltaBexAudioManager.getInstance ().playMusic (musicArr [cnti], true);
+				int musicIndex = JaltaBexRandom.getRandomInt(0,musicArr.Length);
+				JaltaBexAudioManager.getInstance ().playMusic (musicArr [musicIndex], true);
 			}
 
 			if (!hasResumeModeData ()) {
@@ -527,8 +527,8 @@ namespace JaltaBex.PHGame
 		{
 			JaltaBexAudioManager.getInstance().setEnabled(b);
 			if (b) {
-				int cnti = JaltaBexRandom.getRandomInt(0,musicArr.Length);
-				JaltaBexAudioManager.getInstance().playMusic(musicArr[cnti],true);
+				int musicIndex = JaltaBexRandom.getRandomInt(0,musicArr.Length);
+				JaltaBexAudioManager.getInstance().playMusic(musicArr[musicIndex],true);
 			}
 		}
 
@@ -555,8 +555,8 @@ namespace JaltaBex.PHGame
 			if (topArr.Count > 0) {
 				const int equalParts = 2;
 				int[] rArr = JaltaBexRandom.getRandomArr(topArr.Count);
-				int cntr = rArr.Length / equalParts;
-				for (int i = 0; i < cntr; i++) {
+				int pairCount = rArr.Length / equalParts;
+				for (int i = 0; i < pairCount; i++) {
 					int num = i * equalParts;
 					int numi = rArr [num];
 					int numj = rArr [num + 1];
@@ -1902,9 +1902,9 @@ namespace JaltaBex.PHGame
 					}
 
 					if (popList [0].Count == 0) {
-						int cntc = (popListCnt - popList.Count) % soundEffectArr.Length;
+						int soundIndex = (popListCnt - popList.Count) % soundEffectArr.Length;
 						popList.RemoveAt (0);
-						JaltaBexAudioManager.getInstance ().playSound (soundEffectArr[cntc], "wav");
+						JaltaBexAudioManager.getInstance ().playSound (soundEffectArr[soundIndex], "wav");
 					}
 
 				} 

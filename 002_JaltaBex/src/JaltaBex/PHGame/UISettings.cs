@@ -68,26 +68,26 @@ namespace JaltaBex.PHGame
             var bgSprite = new JaltaBexSprite(PopHexagon.skin + "background");
             addChild(bgSprite);
 
-            var txt1 = new JaltaBexText(Key.RotDre);
-            txt1.fontSize = 30;
-            txt1.y = -320;
-            addChild(txt1);
-            txt1.fontColor = GameColor.getSkinColor();
-            txt1.showShadow(GameColor.shadow);
+            var rotationTitle = new JaltaBexText(Key.RotDre);
+            rotationTitle.fontSize = 30;
+            rotationTitle.y = -320;
+            addChild(rotationTitle);
+            rotationTitle.fontColor = GameColor.getSkinColor();
+            rotationTitle.showShadow(GameColor.shadow);
 
-            var txt2 = new JaltaBexText("Skin");
-            txt2.fontSize = 30;
-            addChild(txt2);
-            txt2.y = -140;
-            txt2.fontColor = GameColor.getSkinColor();
-            txt2.showShadow(GameColor.shadow);
+            var skinTitle = new JaltaBexText("Skin");
+            skinTitle.fontSize = 30;
+            addChild(skinTitle);
+            skinTitle.y = -140;
+            skinTitle.fontColor = GameColor.getSkinColor();
+            skinTitle.showShadow(GameColor.shadow);
 
-            var txt3 = new JaltaBexText("HexColor");
-            txt3.fontSize = 30;
-            addChild(txt3);
-            txt3.y = 40;
-            txt3.fontColor = GameColor.getSkinColor();
-            txt3.showShadow(GameColor.shadow);
+            var colorTitle = new JaltaBexText("HexColor");
+            colorTitle.fontSize = 30;
+            addChild(colorTitle);
+            colorTitle.y = 40;
+            colorTitle.fontColor = GameColor.getSkinColor();
+            colorTitle.showShadow(GameColor.shadow);
 
 
             addChild(controlSelect);
@@ -105,14 +105,14 @@ namespace JaltaBex.PHGame
 
 
             var ringNode = createButton("ring", PopHexagon.skin + "btn_mode", new Vector2(-60, -230), "mode_bg", 0.75f);
-            var buttomNode = createButton("button", PopHexagon.skin + "btn_mode", new Vector2(60, -230), "mode_bg", 0.75f);
+            var buttonNode = createButton("button", PopHexagon.skin + "btn_mode", new Vector2(60, -230), "mode_bg", 0.75f);
 
 
             // Resets the brick data before the previews draw random bricks from it.
             BrickData.getInstance().resetBrick();
 
             ringMode = createBrickMode("ringMode", ringNode.position, 0.15f);
-            buttonMode = createBrickMode("buttonMode", buttomNode.position, 0.15f);
+            buttonMode = createBrickMode("buttonMode", buttonNode.position, 0.15f);
 
             createButton("s1_", "s1_btn_skin", new Vector2(-120, -50), "mode_bg", 0.75f);
             createButton("s2_", "s2_btn_skin", new Vector2(0, -50), "mode_bg", 0.75f);
