@@ -30,7 +30,6 @@ namespace JaltaBex
 			barWidth = bgNode.texture.Width;
 			barHeight = bgNode.texture.Height;
 
-			JaltaBexSprite node = new JaltaBexSprite(barFg);
 			fgNode = new JaltaBexSprite(barFg);
 			addChild(fgNode);
 			setProgress(progress);

@@ -167,12 +167,12 @@ namespace JaltaBex
 
 			Vector2 adPos = stageCenter;
 
-			JaltaBexSprite bgView = new JaltaBexSprite (img);
-			bgView.name = "Go";
-			bgView.setPosition (adPos);
-			bgView.size = adSize;
-			bgView.addEventListener ("touch_ended", onTouchView);
-			addChild (bgView);
+			JaltaBexSprite adView = new JaltaBexSprite (img);
+			adView.name = "Go";
+			adView.setPosition (adPos);
+			adView.size = adSize;
+			adView.addEventListener ("touch_ended", onTouchView);
+			addChild (adView);
 
 			float halfWidth = imageWidth / 2;
 			float halfHeight = imageHeight / 2;
