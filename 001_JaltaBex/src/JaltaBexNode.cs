@@ -450,8 +450,8 @@ namespace JaltaBex
             if (this.act != null)
             {
                 double curGameTime = gameTime.TotalGameTime.TotalSeconds;
-                // When the result is STATE_FINISH, onComplete runs before the action is cleared; an action
-                // started inside the callback replaces it and is kept.
+                // When the result is STATE_FINISH, onComplete runs before the action is cleared; an
+                // action started inside the callback replaces it and is kept.
                 JaltaBexAction running = this.act;
                 int result = this.act.updateAction(curGameTime);
                 if (result == JaltaBexAction.STATE_FINISH)
@@ -471,8 +471,8 @@ namespace JaltaBex
                     {
                         this.onComplete();
                     }
-                    // When the result is STATE_REMOVE, the node is detached with dispose true. Without a
-                    // parent nothing happens and the action stays set.
+                    // When the result is STATE_REMOVE, the node is detached with dispose true. Without
+                    // a parent nothing happens and the action stays set.
                     this.removeFromParent();
                 }
             }

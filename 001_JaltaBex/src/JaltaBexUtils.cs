@@ -18,7 +18,7 @@ namespace JaltaBex
         }
         public static string toFloatStr(double value, int decimalCount)
         {
-            // decimalCount is the number of digits after the point, e.g. 3.14159 with 2 gives "3.14".
+            // "F" keeps decimalCount digits after the point, e.g. 3.14159 with 2 gives "3.14".
             return value.ToString("F" + decimalCount);
         }
 
